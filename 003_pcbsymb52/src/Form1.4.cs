@@ -126,7 +126,7 @@ namespace pcbsymb52
 				k = NETNAMEMAPLEN;
 				m = 1;
 				q = 1;
-				while (trackdata[q] != 61000)
+				while (trackdata[q] != NETNAMEMAPLEN)
 				{
 					l = abs(trackdata[q] - cursx) + abs(trackdata[q+1] - cursy);
 					if (l < k)
@@ -218,7 +218,7 @@ namespace pcbsymb52
 				k = NETNAMEMAPLEN;
 				m = 1;
 				q = 1;
-				while (trackdata[q] != 61000)
+				while (trackdata[q] != NETNAMEMAPLEN)
 				{
 					l = abs(trackdata[q] - cursx) + abs(trackdata[q+1] - cursy);
 					if (l < k)
@@ -247,7 +247,7 @@ namespace pcbsymb52
 			else if (mode == mode_newpin && e.Button == MouseButtons.Left)
 			{//add new pin at mouse pointer	
 				q = 1;
-				while (condata[q] != 61000)
+				while (condata[q] != NETNAMEMAPLEN)
 				{
 					q += 10;
 					q = condatapast255(q);
@@ -274,7 +274,7 @@ namespace pcbsymb52
 				q += 10;
 				condata[q]= 32222; 
 				condata[q+1]= 255;
-				condata[q+2]= 61000;
+				condata[q+2]= NETNAMEMAPLEN;
 				condata[conmaxadd+6]=uniquepinnumber();
 				
 				mode = mode_editpin;
@@ -291,7 +291,7 @@ namespace pcbsymb52
 				k = NETNAMEMAPLEN;
 				m = 1;
 				q = 1;
-				while (condata[q] != 61000)
+				while (condata[q] != NETNAMEMAPLEN)
 				{
 					l = abs(condata[q]-cursx) + abs(condata[q+1]-cursy);
 					if (l < k)
@@ -519,7 +519,7 @@ namespace pcbsymb52
 					copymaintozero();
 					displayoriginoff();
 					w = 1;
-					while (condata[w] != 61000)
+					while (condata[w] != NETNAMEMAPLEN)
 					{
 						w += 10;
 						w = condatapast255 (w);
@@ -601,7 +601,7 @@ namespace pcbsymb52
 						return;
 					}
 					r = 1;
-					while (textdata[r] != 61000)
+					while (textdata[r] != NETNAMEMAPLEN)
 					{
 						r = r + 6;
 						r = textdatapast255 (r);
@@ -620,7 +620,7 @@ namespace pcbsymb52
 						r += 1;
 					}
 					textdata[r]= 255 ;
-					textdata[r+1]= 61000;
+					textdata[r+1]= NETNAMEMAPLEN;
 					mode = mode_edittext;
 					statusbar1str =  "Edit text.";
 					displayoriginoff();
@@ -653,7 +653,7 @@ namespace pcbsymb52
 					y = tracksy - textdata[textmaxadd+1];
 					q = textmaxadd;
 					p = 1;
-					while (textdata[p] != 61000)
+					while (textdata[p] != NETNAMEMAPLEN)
 					{
 						p = p + 6;
 						p = textdatapast255 (p);
@@ -673,7 +673,7 @@ namespace pcbsymb52
 						p = p + 1;
 					}
 					textdata[p] = 255;
-					textdata[p+1] = 61000;
+					textdata[p+1] = NETNAMEMAPLEN;
 					textdata[textmaxadd] = textdata[textmaxadd] + x;
 					textdata[textmaxadd+1] = textdata[textmaxadd+1] + y;
 					
@@ -689,7 +689,7 @@ namespace pcbsymb52
 					k = NETNAMEMAPLEN;
 					m = 1;
 					q = 1;
-					while (textdata[q] != 61000)
+					while (textdata[q] != NETNAMEMAPLEN)
 					{
 						l = abs(textdata[q]-cursx) + abs(textdata[q+1]-cursy);
 						if (l < k)
@@ -841,7 +841,7 @@ namespace pcbsymb52
 					if (mode == mode_newpad  && e.Button == MouseButtons.Left)
 					{
 						q = 1;
-						while (padata[q] != 61000) q += 6;
+						while (padata[q] != NETNAMEMAPLEN) q += 6;
 						tracksx = (int) snapax(bufferint+middlex);
 						tracksy =(int) snapax(bufferint2+middley);
 						if (tracksx > UPPERLIMIT || tracksx < LOWERLIMIT || tracksy > UPPERLIMIT || tracksy < LOWERLIMIT)
@@ -857,7 +857,7 @@ namespace pcbsymb52
 						padata[q+3]= nextpadwidthinner;
 						padata[q+4]= nextpadwidthouterx;
 						padata[q+5]= nextpadwidthoutery;
-						padata[q+6]= 61000;
+						padata[q+6]= NETNAMEMAPLEN;
 						
 						mode = mode_editpad;
 						displayoriginoff() ;
@@ -930,7 +930,7 @@ namespace pcbsymb52
 						copymaintozero();
 						displayoriginoff();
 						w = 1;
-						while (padata[w] != 61000) w += 6;
+						while (padata[w] != NETNAMEMAPLEN) w += 6;
 						v = padmaxadd;
 						oldpadmaxadd = padmaxadd;
 						padmaxadd = w;
@@ -940,7 +940,7 @@ namespace pcbsymb52
 							v = v + 1;
 							w = w + 1;
 						}
-						padata[w] = 61000;
+						padata[w] = NETNAMEMAPLEN;
 						u = tracksx - padata[oldpadmaxadd];
 						t = tracksy - padata[oldpadmaxadd+1];
 						padata[padmaxadd] = padata[padmaxadd] + u;

@@ -215,7 +215,7 @@ namespace schemen52
         const int REFDATAWIDTH = 3;
         const int TEXTDATAWIDTH = 6;
         // used in editing pads, references, texts etc.
-        const int schdefdatawidth = 8;
+        const int SCHDEFDATAWIDTH = 8;
         // used in editing pads, references, texts etc.
         const int PADATAWIDTH = 6;
         private int maxxeen;

@@ -15,7 +15,7 @@ namespace schsymb52
 	sb1.Items.Add(zz1);
 	zz2.ForeColor = Color.Black;
 	zz2.BackColor = Color.White;
-	zz2.Text = statusbar1str;
+	zz2.Text = statusbar1str + " | " + statusbar2str;
 	sb2.Items.Add(zz2);
 	this.Controls.Add(sb1);
 	this.Controls.Add(sb2);

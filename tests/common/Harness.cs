@@ -13,7 +13,7 @@ public static class Harness
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
     static string savedDrive;
 
-    // A fresh copy of the repo's pcbcad52/ folder; HKLM\SOFTWARE\pcbcad52 "drive" points at it until the run ends.
+    // A fresh copy of the repo's pcbcad52/ folder; HKLM\SOFTWARE\pcbcad52 "drive" points at it until Start has built the form.
     public static string PrepareDrive()
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -25,24 +25,27 @@ public static class Harness
             File.Copy(file, drive + "pcbcad52/" + Path.GetFileName(file));
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
         {
-            if (savedDrive == null)
-            {
-                savedDrive = (key.GetValue("drive") as string) ?? dir + "/";
-                AppDomain.CurrentDomain.ProcessExit += (s, e) =>
-                {
-                    using (RegistryKey k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
-                        k.SetValue("drive", savedDrive);
-                };
-            }
+            savedDrive = savedDrive ?? (key.GetValue("drive") as string) ?? dir + "/";
             key.SetValue("drive", drive);
         }
         return drive;
     }
 
-    // Shows the form as Application.Run would, and lets it paint.
+    // Builds the form as Main does (its constructor reads the registry), puts the registry value back, shows the form and lets it paint.
     public static T Start<T>(Func<T> create) where T : Form
     {
-        T form = create();
+        T form;
+        try
+        {
+            form = create();
+        }
+        finally
+        {
+            if (savedDrive != null)
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
+                    key.SetValue("drive", savedDrive);
+            savedDrive = null;
+        }
         form.Show();
         Pump();
         return form;
