@@ -23,12 +23,37 @@ public static class Harness
         Directory.CreateDirectory(drive + "pcbcad52");
         foreach (string file in Directory.GetFiles(Path.Combine(dir, "pcbcad52")))
             File.Copy(file, drive + "pcbcad52/" + Path.GetFileName(file));
+        Lock();
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
         {
             savedDrive = savedDrive ?? (key.GetValue("drive") as string) ?? dir + "/";
             key.SetValue("drive", drive);
         }
         return drive;
+    }
+
+    // The registry value is machine-wide: one test run at a time holds it, from PrepareDrive until Start.
+    static readonly string LockFile = Path.Combine(Path.GetTempPath(), "pcbcad52-registry.lock");
+
+    static void Lock()
+    {
+        for (int tries = 0; ; tries++)
+        {
+            try
+            {
+                new FileStream(LockFile, FileMode.CreateNew).Dispose();
+                return;
+            }
+            catch (IOException) when (tries < 600)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            catch (IOException)
+            {
+                File.Delete(LockFile);
+                tries = 0;
+            }
+        }
     }
 
     // Builds the form as Main does (its constructor reads the registry), puts the registry value back, shows the form and lets it paint.
@@ -45,6 +70,7 @@ public static class Harness
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
                     key.SetValue("drive", savedDrive);
             savedDrive = null;
+            File.Delete(LockFile);
         }
         form.Show();
         Pump();
