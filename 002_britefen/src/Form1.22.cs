@@ -7,41 +7,6 @@ namespace britefen
 {
     public partial class Form1 : Form
     {
-        private int ttx1, ttx2, tty1, tty2;
-
-        string statusbar1str;
-
-        private int symboldataendsi, minnetlength;
-        private int fastnetlen1, loadfastlen, fastnetlen2;
-        private int fastporglength;
-        private const int MAXINTEGER = 2147483647;
-
-        private int netswappedq;
-        private int autosquarederrorq;
-        private int combcount, autoplacecount;
-        private const int SCHEMNAMEBUFFLEN = 50;
-        private const int mode_findedittrack2 = 11;
-        private const int mode_movepinname = 18;
-        private const int mode_findreference = 27;
-        int fastplacesort;
-        int centminx, centmaxx, centminy, centmaxy;
-        private int SYMBOLFLIPPEDq;
-        private int SYMBOLSTARTX, SYMBOLSTARTY, sicount, modx, mody, placewidth;
-        private int SYMBOLANGLE, autoplacetohalfgrid;
-        private int SCHEMSTARTX, SCHEMSTARTy, AUTOROUTEPASSES;
-        private int orgx, orgy, angle;
-
-        private string inchesstring, schemnamebuff;
-        private int autorouteresolution;
-        private int lastbx, lastschemdi;
-        private const int LOWERLIMIT = 5000;
-        private const int UPPERLIMIT = 55000;
-        private const int set8 = 256;
-        private const int set11 = 2048;
-        private const int reset0 = 65534;
-        private const int reset1 = 65533;
-        private const int reset10 = 64511;
-        private int tx1, ty1;
 
         // Storage arrays.
         int[] rotcentorg, fromtotrackdata, autoplacearray, orgautoplacearray, countsarray, autoplacearraybest, temparray;

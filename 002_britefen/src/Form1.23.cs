@@ -224,7 +224,7 @@ namespace britefen
             r=(byte)optnetdxcount;
             do
             {
-                b=optnetarray[n];
+                b=(byte)optnetarray[n];
                 if(b==255) break;
                 ++b;
                 if(b==r)

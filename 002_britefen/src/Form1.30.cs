@@ -7,70 +7,14 @@ namespace britefen
 {
 	public partial class Form1 : Form
 	{
-      private int zthistextflip;
-      private int ztangle2;
-      private int ztextx,ztexty;
-      private int zorgtextx,zorgtexty;
-      private int ztoriginx1,ztoriginy1;
 
-      private int zthistextwidth;
-      private int zthistextsize;
-      private int ztangle1;
-      private int globalouterwidth;
-      const double radians = 57.29577951308232;
-      public string drivestring;
-      private int sidrawaddress;
-      private int finalx;
-      private int finaly;
-      private int fastnetlen1;
-      private int loadfastlen;
-      private int fastnetlen2;
-      private int fastporglength;
-      const int mode_findedittrack2 = 11;
-      private int fastplacesort;
-      private int esistart;
-      private int clearancelayer;
-      private int SYMBOLFLIPPEDq;
-      private int SYMBOLSTARTX;
-      private int SYMBOLSTARTY;
-      private int layer;
-      private int startlayer;
-      private int endlayer;
-
-      private int SYMBOLANGLE;
-      private int SCHEMSTARTX;
-      private int SCHEMSTARTy;
-      private int routex;
-      private int routey;
-      private int AUTOROUTEPASSES;
-      private int orgx;
-      private int orgy;
-      private int angle;
-      private int trackmaxadd;
-      private string inchesstring;
-      private int NO_AUTOROUTELAYERS;
-      const int set8 = 0x0100;
-		const int set11 = 0x0800;
-      const int reset0 = 0xfffe;
-      const int reset1 = 0xfffd;
-      private int tx1;
-      private int ty1;
-      private int ref2type;
-      private int ref2number;
-      private int pin2number;
-      private int mode;
       private int [] tdata;
 		private int[]complextrackdata;
 		private string demostring;
-		private int[] reftypes;
 		private int middlex;
 		private int middley;
 		private int AUTOROUTEWIDTH;
 		private int schdefdatawidth;
-		int[] trackdata;
-		int[] textdata;
-		int[] slibrary;
-		int [] symboldata;
       private int dupexy(int si)
       {
          int ei = si;

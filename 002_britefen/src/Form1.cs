@@ -116,8 +116,8 @@ namespace britefen
         private const int VALUENAMELEN = 100;
         private const int POURDATALEN = 1000000;
         private const int alllayerk = 128;
-        private const int alllayerkm1 = 127;
-        private const int alllayerkm2 = 126;
+        private readonly int alllayerkm1 = 127;
+        private readonly int alllayerkm2 = 126;
         private int g1minx;
         private int g1maxx;
         private int g1miny;
@@ -238,7 +238,7 @@ namespace britefen
         private const int mode_keyreader = 36;
         private const int mode_movereference = 37;
         private const int mode_blockmodeorigin = 38;
-        private const int mode_relativeorigin = 39;
+        private readonly int mode_relativeorigin = 39;
         private const int mode_newsymbol = 40;
         private const int mode_editsymbol = 41;
         private const int mode_findsymbol = 42;
@@ -246,7 +246,7 @@ namespace britefen
         private const int mode_movesymbol = 44;
         private const int mode_insertvertical = 45;
         private const int mode_inserthorizontal = 46;
-        private const int mode_newsymbolfrom = 47;
+        private readonly int mode_newsymbolfrom = 47;
         private const int mode_newpcboutline = 48;
         private const int MMUTRACK = 1;
         private const int MMUSEPERATOR = 2;
@@ -451,15 +451,15 @@ namespace britefen
         private const int set5 = 32;
         private const int set6 = 64;
         private const int set7 = 128;
-        private const int set8 = 256;
+        private readonly int set8 = 256;
         private const int set9 = 512;
-        private const int set10 = 1024;
-        private const int set11 = 2048;
+        private readonly int set10 = 1024;
+        private readonly int set11 = 2048;
         private const int set12 = 4096;
         private const int set13 = 8192;
         private const int set14 = 16384;
         private const int set15 = 32768;
-        private const int reset0 = 65534;
+        private readonly int reset0 = 65534;
         private const int reset1 = 65533;
         private const int reset2 = 65531;
         private const int reset3 = 65527;
@@ -472,7 +472,7 @@ namespace britefen
         private const int reset10 = 64511;
         private const int reset11 = 63487;
         private const int reset12 = 61439;
-        private const int reset13 = 57343;
+        private readonly int reset13 = 57343;
         private const int reset14 = 49151;
         private const int reset15 = 32767;
         private const ulong lset0 = 1UL;

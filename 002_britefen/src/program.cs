@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+namespace britefen {
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.Run( new Form1());
+        }
+    }
+}
