@@ -208,7 +208,7 @@ namespace schsymb52
 	ms1.Items.Add(optionsmenuitem);
 	optionsmenuitem.DropDownItems.Add("Z Zoom", null, zoomclick);
 	optionsmenuitem.DropDownItems.Add("U Unzoom", null, unzoomclick);
-	optionsmenuitem.DropDownItems.Add("1-7 Zoom", null, f3editseparatorclick);
+	optionsmenuitem.DropDownItems.Add("1-7 Zoom");
 	optionsmenuitem.DropDownItems.Add("Focus on content", null, focusclick);
 	optionsmenuitem.DropDownItems.Add("Grid", null, grid1click);
 	optionsmenuitem.DropDownItems.Add("Relative origin", null, relativeoriginclick);
