@@ -1054,7 +1054,6 @@ if(Convert.ToString(objsavefile1.ShowDialog())!="OK")return;
 screen_capture_filename=objsavefile1.FileName;
 if(getfileextension(screen_capture_filename)!=".jpg"){
 continue;}
-	screen_capture_filename=screen_capture_filename.ToUpper();
 	filename="";
 	for(int snooker=1;snooker<= screen_capture_filename.Length;snooker++){
 	if(screen_capture_filename[snooker-1]==':' ||
@@ -1067,7 +1066,7 @@ continue;}
 		}
 		}
 
-	if(filename=="PCB.BMP"){
+	if(filename.ToUpper()=="PCB.BMP"){
 	MessageBox.Show("PCB.BMP is a system file, choose another name");
 	}
 	else{

@@ -1009,7 +1009,7 @@ namespace schsymb52
                 ax = "*** Blockmode ***";
                 cm.Items.Add(ax);
                 ax = "Rotate anticlockwise";
-                cm.Items.Add(ax, null, new EventHandler(blockclockclick));
+                cm.Items.Add(ax, null, new EventHandler(blockanticlick));
                 ax = "Current";
                 cm.Items.Add(ax, null, new EventHandler(blockcurrclick));
                 ax = "Erase";
