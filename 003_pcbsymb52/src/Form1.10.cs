@@ -917,7 +917,7 @@ namespace pcbsymb52
                     return;
                 }
 
-                dialogselection = dbox.listBox1.SelectedIndex;
+                int dialogselection = dbox.listBox1.SelectedIndex;
 
                 reftype = dialogselection;
 

@@ -135,6 +135,7 @@ namespace pcbsymb52
 				return;
 			}
 			reftype = f.listBox1.SelectedIndex;
+			schemnamebuff = f.textBox8.Text;
 			try
 			{
 				doublenumber = System.Convert.ToDouble(f.textBox1.Text);

@@ -747,7 +747,6 @@ private void OnFormClosing (object sender, System.ComponentModel.CancelEventArgs
 			if (getfileextension (showname) != ".jpg")
 				continue;
 
-			showname=showname.ToUpper();
 
 			savename="";	
 	
@@ -755,7 +754,7 @@ private void OnFormClosing (object sender, System.ComponentModel.CancelEventArgs
 			{
 				if (showname[i-1]==':') savename="";
 				else if (showname[i-1]=='\\') savename="";
-				else savename=savename+showname[i-1].ToString();
+				else savename=savename+char.ToUpper(showname[i-1]).ToString();
 			}
 			
 			if (savename == "PCB.BMP")

@@ -120,6 +120,19 @@ public static class Harness
         timer.Start();
     }
 
+    // Answers the next Open/Save file dialog (under Mono a Form of type DialogForm): types the path into the file name box and presses Open/Save.
+    public static void AnswerFile(string path)
+    {
+        Answer<Form>(f =>
+        {
+            foreach (Control c in f.Controls)
+                if (c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDown)
+                    box.Text = path;
+            Press(f, "Open");
+            Press(f, "Save");
+        }, f => f.GetType().Name == "DialogForm");
+    }
+
     // Presses the button whose text is given (a MessageBox under Mono is a Form with such buttons).
     public static void Press(Control form, string text)
     {

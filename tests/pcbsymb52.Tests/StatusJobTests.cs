@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using pcbsymb52;
+using Xunit;
+
+// Group 10: status, realign definition (menu and context menu), undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg)
+// and closing, which saves pcbsymb.def. (Help is left out: Mono's shell execute refuses manual.htm here, see the report.)
+public class StatusJobTests
+{
+    // Ctrl held as the keyboard state Mono's X11 driver keeps (keydown2 reads Control.ModifierKeys), then the key
+    static void CtrlKey(Form form, Keys key)
+    {
+        Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+        object keyboard = x11.GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        byte[] state = Harness.Get<byte[]>(keyboard, "key_state_table");
+        state[0x11] |= 0x80;
+        try { Harness.Call(form, "keydown2", form, new KeyEventArgs(key | Keys.Control)); }
+        finally { state[0x11] = 0; }
+    }
+
+    [Fact]
+    public void StatusRealignUndoRedoCaptureAndClosing()
+    {
+        string drive = Harness.PrepareDrive();
+        Form1 form = Harness.Start(() => new Form1());
+        form.Size = new System.Drawing.Size(1000, 800);
+        try
+        {
+            JobSteps.Sil(form, 3, "SIL3");                        // 3 pads and pins, an outline of 5 segments
+            int[] condata = Harness.Get<int[]>(form, "condata"), padata = Harness.Get<int[]>(form, "padata");
+
+            var status = JobSteps.Boxes("OK");
+            JobSteps.Menu(form, "Main Menu", "Status");
+            Assert.Contains("Track segments used = 0%  (5)", status[0]);
+            Assert.Contains("Pads used = 0%  (3)", status[0]);
+            Assert.Contains("Pins used = 0%  (3)", status[0]);
+
+            // pin 1 off the 100 grid; realign (menu) brings it back and moves the rest with it
+            condata[1] += 37; condata[2] += 21;
+            int[] off = { condata[1], condata[2], padata[1], padata[2] };
+            int[] on = { 32000, 32100, padata[1] - 37, padata[2] - 21 };
+            JobSteps.Menu(form, "Main Menu", "Realign definition");
+            Assert.Equal(on, new[] { condata[1], condata[2], padata[1], padata[2] });
+            CtrlKey(form, Keys.Z);
+            Assert.Equal(off, new[] { condata[1], condata[2], padata[1], padata[2] });
+
+            // the context menu (right button) "Re-align definition", undone and redone
+            Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Right, 1, form.Width / 2, form.Height / 2, 0));
+            form.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Re-align definition").PerformClick();
+            Assert.Equal(on, new[] { condata[1], condata[2], padata[1], padata[2] });
+            CtrlKey(form, Keys.Z);
+            Assert.Equal(off, new[] { condata[1], condata[2], padata[1], padata[2] });
+            CtrlKey(form, Keys.Y);
+            Assert.Equal(on, new[] { condata[1], condata[2], padata[1], padata[2] });
+
+            // screen capture to a .jpg
+            string jpg = drive + "pcbcad52/cap.jpg";
+            Harness.AnswerFile(jpg);
+            JobSteps.Menu(form, "Main Menu", "Screen capture");
+            byte[] image = File.ReadAllBytes(jpg);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2));
+
+            JobSteps.Menu(form, "Options", "Imperial/Metric");   // imp_metric 0 -> 1, saved on closing
+        }
+        finally
+        {
+            form.Close();
+            form.Dispose();
+        }
+        byte[] def = File.ReadAllBytes(drive + "pcbcad52/pcbsymb.def");
+        Assert.Equal(28, def.Length);
+        Assert.Equal(1, BitConverter.ToInt32(def, 24));
+    }
+}
