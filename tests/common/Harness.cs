@@ -13,7 +13,8 @@ public static class Harness
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
     static string savedDrive;
 
-    // A fresh copy of the repo's pcbcad52/ folder; HKLM\SOFTWARE\pcbcad52 "drive" points at it until Start has built the form.
+    // A fresh copy of the repo's pcbcad52/ folder; HKLM\SOFTWARE\pcbcad52 "drive" points at it until Start has built the form,
+    // then at this checkout again.
     public static string PrepareDrive()
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -26,7 +27,7 @@ public static class Harness
         Lock();
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
         {
-            savedDrive = savedDrive ?? (key.GetValue("drive") as string) ?? dir + "/";
+            savedDrive = dir + "/";     // the checkout that runs the tests: Mono keeps no fresh copy of the value across processes
             key.SetValue("drive", drive);
         }
         return drive;
