@@ -11,10 +11,9 @@ using Microsoft.Win32;
 public static class Harness
 {
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-    static string savedDrive;
 
-    // A fresh copy of the repo's pcbcad52/ folder; HKLM\SOFTWARE\pcbcad52 "drive" points at it until Start has built the form,
-    // then at this checkout again.
+    // A fresh copy of the repo's pcbcad52/ folder, with HKLM\SOFTWARE\pcbcad52 "drive" pointing at it. The registry is
+    // this test run's own (Mono keeps HKLM under MONO_REGISTRY_PATH), so the machine's value stays as it is.
     public static string PrepareDrive()
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -24,55 +23,17 @@ public static class Harness
         Directory.CreateDirectory(drive + "pcbcad52");
         foreach (string file in Directory.GetFiles(Path.Combine(dir, "pcbcad52")))
             File.Copy(file, drive + "pcbcad52/" + Path.GetFileName(file));
-        Lock();
+        if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", drive + "registry");
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
-        {
-            savedDrive = dir + "/";     // the checkout that runs the tests: Mono keeps no fresh copy of the value across processes
             key.SetValue("drive", drive);
-        }
         return drive;
     }
 
-    // The registry value is machine-wide: one test run at a time holds it, from PrepareDrive until Start.
-    static readonly string LockFile = Path.Combine(Path.GetTempPath(), "pcbcad52-registry.lock");
-
-    static void Lock()
-    {
-        for (int tries = 0; ; tries++)
-        {
-            try
-            {
-                new FileStream(LockFile, FileMode.CreateNew).Dispose();
-                return;
-            }
-            catch (IOException) when (tries < 600)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
-            catch (IOException)
-            {
-                File.Delete(LockFile);
-                tries = 0;
-            }
-        }
-    }
-
-    // Builds the form as Main does (its constructor reads the registry), puts the registry value back, shows the form and lets it paint.
+    // Builds the form as Main does, shows it and lets it paint.
     public static T Start<T>(Func<T> create) where T : Form
     {
-        T form;
-        try
-        {
-            form = create();
-        }
-        finally
-        {
-            if (savedDrive != null)
-                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\pcbcad52"))
-                    key.SetValue("drive", savedDrive);
-            savedDrive = null;
-            File.Delete(LockFile);
-        }
+        T form = create();
         form.Show();
         Pump();
         return form;
