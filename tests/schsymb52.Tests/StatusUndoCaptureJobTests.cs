@@ -59,7 +59,7 @@ public class StatusUndoCaptureJobTests
     }
 
     [Fact]
-    public void CapturesTheScreenToJpgAndSavesDefaultsOnClosing()
+    public void CapturesTheScreenToJpgOpensHelpAndSavesDefaultsOnClosing()
     {
         string drive = Harness.PrepareDrive();
         schsymb52.Form1 form = Harness.Start(() => new schsymb52.Form1());
@@ -72,6 +72,9 @@ public class StatusUndoCaptureJobTests
             byte[] image = File.ReadAllBytes(jpg);
             Assert.Equal(new byte[] { 0xff, 0xd8 }, image.Take(2));      // a JPEG
             Assert.True(image.Length > 2000);
+
+            // Help hands manual.htm to the shell, which runs it (it opens itself with xdg-open)
+            Harness.Call(form, "pcbcad52help", form, EventArgs.Empty);
 
             // closing writes the defaults: Imperial/Metric toggled is read back as 1
             Harness.Call(form, "impmetclick", form, EventArgs.Empty);
