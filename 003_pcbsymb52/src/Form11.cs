@@ -1,16 +1,12 @@
-using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace pcbsymb52
 {
     // Resist on/off (Form1.5.cs trackresistclick): radioButton2 = resist off (set9).
     // OK sets dr = 1, Cancel leaves dr = 0.
-    public class Form11 : Form
+    public class Form11 : Dialog
     {
         public RadioButton radioButton1 = new RadioButton(), radioButton2 = new RadioButton();
-        public int dr;
-        int y = 12;
 
         public Form11()
         {
@@ -18,35 +14,6 @@ namespace pcbsymb52
             Option(radioButton1, "Resist on");
             Option(radioButton2, "Resist off");
             Buttons(360);
-        }
-
-        void Option(ButtonBase b, string text)
-        {
-            b.Text = text;
-            b.SetBounds(12, y, 340, 24);
-            Controls.Add(b);
-            y += 28;
-        }
-
-        void Buttons(int width)
-        {
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(width - 184, y + 4, 80, 28) };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(width - 92, y + 4, 80, 28) };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            ClientSize = new Size(width, y + 44);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-        }
-
-        protected override void OnVisibleChanged(EventArgs e)
-        {
-            if (Visible) DialogResult = DialogResult.None;      // Mono keeps the last answer when a dialog is shown again
-            else dr = DialogResult == DialogResult.OK ? 1 : 0;
-            base.OnVisibleChanged(e);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -7,13 +6,11 @@ namespace pcbsymb52
     // Repeat pad with place relative (Form1.5.cs padreprelclick). label4 shows the units;
     // radioButton2 makes the X shift negative, radioButton3 the Y shift.
     // OK sets dr = 1, Cancel leaves dr = 0.
-    public class Form12 : Form
+    public class Form12 : Dialog
     {
         public Label label4 = new Label();
         public TextBox textBox1 = new TextBox(), textBox2 = new TextBox(), textBox3 = new TextBox();
         public RadioButton radioButton1 = new RadioButton(), radioButton2 = new RadioButton(), radioButton3 = new RadioButton();
-        public int dr;
-        int y = 12;
 
         public Form12()
         {
@@ -32,43 +29,6 @@ namespace pcbsymb52
             Controls.Add(ydirection);
             y += 84;
             Buttons(380);
-        }
-
-        void Row(string label, Control c, int width)
-        {
-            Controls.Add(new Label { Text = label, Location = new Point(12, y + 3), AutoSize = true });
-            c.SetBounds(220, y, width, 0, BoundsSpecified.Location | BoundsSpecified.Width);
-            Controls.Add(c);
-            y += c.Height + 8;
-        }
-
-        void Option(ButtonBase b, string text)
-        {
-            b.Text = text;
-            b.SetBounds(12, y, 340, 24);
-            Controls.Add(b);
-            y += 28;
-        }
-
-        void Buttons(int width)
-        {
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(width - 184, y + 4, 80, 28) };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(width - 92, y + 4, 80, 28) };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            ClientSize = new Size(width, y + 44);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-        }
-
-        protected override void OnVisibleChanged(EventArgs e)
-        {
-            if (Visible) DialogResult = DialogResult.None;      // Mono keeps the last answer when a dialog is shown again
-            else dr = DialogResult == DialogResult.OK ? 1 : 0;
-            base.OnVisibleChanged(e);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -7,7 +6,7 @@ namespace pcbsymb52
     // Quad package wizard (Form1.quadpkg.cs). label1 shows the units; the combo boxes' SelectedIndex is the size in mils;
     // listBox1 holds the 26 reference types; radioButton10..13 turn the pin numbering by 0, 90, 180, 270 degrees.
     // OK sets dr = 1, Cancel leaves dr = 0.
-    public class Form30 : Form
+    public class Form30 : Dialog
     {
         public Label label1 = new Label();
         public TextBox textBox1 = new TextBox(), textBox2 = new TextBox(), textBox3 = new TextBox(), textBox7 = new TextBox(), textBox8 = new TextBox();
@@ -15,8 +14,6 @@ namespace pcbsymb52
         public ListBox listBox1 = new ListBox();
         public RadioButton radioButton1 = new RadioButton(), radioButton2 = new RadioButton(),
         radioButton10 = new RadioButton(), radioButton11 = new RadioButton(), radioButton12 = new RadioButton(), radioButton13 = new RadioButton();
-        public int dr;
-        int y = 12;
 
         public Form30()
         {
@@ -45,43 +42,6 @@ namespace pcbsymb52
             Controls.Add(pin1);
             y += 60;
             Buttons(532);
-        }
-
-        void Row(string label, Control c, int width)
-        {
-            Controls.Add(new Label { Text = label, Location = new Point(12, y + 3), AutoSize = true });
-            c.SetBounds(220, y, width, 0, BoundsSpecified.Location | BoundsSpecified.Width);
-            Controls.Add(c);
-            y += c.Height + 8;
-        }
-
-        void Option(ButtonBase b, string text)
-        {
-            b.Text = text;
-            b.SetBounds(12, y, 340, 24);
-            Controls.Add(b);
-            y += 28;
-        }
-
-        void Buttons(int width)
-        {
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(width - 184, y + 4, 80, 28) };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(width - 92, y + 4, 80, 28) };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            ClientSize = new Size(width, y + 44);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-        }
-
-        protected override void OnVisibleChanged(EventArgs e)
-        {
-            if (Visible) DialogResult = DialogResult.None;      // Mono keeps the last answer when a dialog is shown again
-            else dr = DialogResult == DialogResult.OK ? 1 : 0;
-            base.OnVisibleChanged(e);
         }
     }
 }

@@ -4,21 +4,17 @@ using System.Windows.Forms;
 namespace schsymb52
 {
     // Attributes of the current pin: number (1-32767), name, angle, size (0-3).
-    public class Form10 : Form
+    public class Form10 : Dialog
     {
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
         public ComboBox comboBox1 = new ComboBox();
         public ComboBox comboBox2 = new ComboBox();
-        public int dr;
 
         public Form10()
         {
             Text = "Pin attributes";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 170);
+            Frame(420, 170);
             Control[] fields = { textBox1, textBox2, comboBox1, comboBox2 };
             string[] labels = { "Pin number (1-32767):", "Pin name:", "Angle (degrees):", "Size (0-3):" };
             for (int i = 0; i < fields.Length; i++)
@@ -27,14 +23,7 @@ namespace schsymb52
                 fields[i].SetBounds(160, 12 + i * 30, i == 1 ? 250 : 80, 20);
                 Controls.Add(fields[i]);
             }
-            Button ok = new Button { Text = "OK", Location = new Point(250, 135) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 135) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(250, 135);
         }
     }
 }

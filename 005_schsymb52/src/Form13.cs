@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace schsymb52
 {
     // The 26 reference type names (R, C, U ...), at most 7 characters each.
-    public class Form13 : Form
+    public class Form13 : Dialog
     {
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
@@ -32,15 +32,11 @@ namespace schsymb52
         public TextBox textBox24 = new TextBox();
         public TextBox textBox25 = new TextBox();
         public TextBox textBox26 = new TextBox();
-        public int dr;
 
         public Form13()
         {
             Text = "Reference names";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 445);
+            Frame(420, 445);
             TextBox[] fields = { textBox1, textBox2, textBox3, textBox4, textBox5, textBox6, textBox7, textBox8, textBox9,
                 textBox10, textBox11, textBox12, textBox13, textBox14, textBox15, textBox16, textBox17, textBox18,
                 textBox19, textBox20, textBox21, textBox22, textBox23, textBox24, textBox25, textBox26 };
@@ -51,14 +47,7 @@ namespace schsymb52
                 fields[i].SetBounds(x + 120, y, 70, 20);
                 Controls.Add(fields[i]);
             }
-            Button ok = new Button { Text = "OK", Location = new Point(250, 410) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 410) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(250, 410);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace schsymb52
 {
     // Snap to grid (snapmode 0-6).
-    public class Form14 : Form
+    public class Form14 : Dialog
     {
         public RadioButton radioButton1 = new RadioButton { Text = "Freehand" };
         public RadioButton radioButton2 = new RadioButton { Text = "Tenth-Grid" };
@@ -13,15 +13,11 @@ namespace schsymb52
         public RadioButton radioButton5 = new RadioButton { Text = "Third-Grid" };
         public RadioButton radioButton6 = new RadioButton { Text = "Half-Grid" };
         public RadioButton radioButton7 = new RadioButton { Text = "Full-Grid" };
-        public int dr;
 
         public Form14()
         {
             Text = "Grid";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(260, 290);
+            Frame(260, 290);
             Controls.Add(new Label { Text = "Snap to:", Location = new Point(10, 10), AutoSize = true });
             RadioButton[] buttons = { radioButton1, radioButton2, radioButton3, radioButton4, radioButton5, radioButton6, radioButton7 };
             for (int i = 0; i < buttons.Length; i++)
@@ -29,14 +25,7 @@ namespace schsymb52
                 buttons[i].SetBounds(20, 35 + i * 30, 200, 24);
                 Controls.Add(buttons[i]);
             }
-            Button ok = new Button { Text = "OK", Location = new Point(90, 255) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(175, 255) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(90, 255);
         }
     }
 }

@@ -4,20 +4,16 @@ using System.Windows.Forms;
 namespace schsymb52
 {
     // SIL package wizard: number of pins, definition name, reference type.
-    public class Form16 : Form
+    public class Form16 : Dialog
     {
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
         public ListBox listBox1 = new ListBox();
-        public int dr;
 
         public Form16()
         {
             Text = "SIL package";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 330);
+            Frame(420, 330);
             Controls.Add(new Label { Text = "Number of pins (1-100):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 60, 20);
             Controls.Add(textBox1);
@@ -27,14 +23,7 @@ namespace schsymb52
             Controls.Add(new Label { Text = "Reference type:", Location = new Point(10, 75), AutoSize = true });
             listBox1.SetBounds(200, 75, 210, 210);
             Controls.Add(listBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 295) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 295) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(250, 295);
         }
     }
 }

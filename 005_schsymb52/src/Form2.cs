@@ -4,29 +4,18 @@ using System.Windows.Forms;
 namespace schsymb52
 {
     // The string of a new text (an empty string cancels).
-    public class Form2 : Form
+    public class Form2 : Dialog
     {
         public TextBox textBox1 = new TextBox();
-        public int dr;
 
         public Form2()
         {
             Text = "New text";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
+            Frame(420, 90);
             Controls.Add(new Label { Text = "Text:", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 210, 20);
             Controls.Add(textBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 55) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 55) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(250, 55);
         }
     }
 }

@@ -4,21 +4,17 @@ using System.Windows.Forms;
 namespace schsymb52
 {
     // Attributes of the current text: string, angle, size (8-65535), width (1-2000).
-    public class Form8 : Form
+    public class Form8 : Dialog
     {
         public TextBox textBox1 = new TextBox();
         public ComboBox comboBox1 = new ComboBox();
         public TextBox textBox2 = new TextBox();
         public TextBox textBox3 = new TextBox();
-        public int dr;
 
         public Form8()
         {
             Text = "Text attributes";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 170);
+            Frame(420, 170);
             Control[] fields = { textBox1, comboBox1, textBox2, textBox3 };
             string[] labels = { "Text:", "Angle (degrees):", "Size (8-65535):", "Width (1-2000):" };
             for (int i = 0; i < fields.Length; i++)
@@ -27,14 +23,7 @@ namespace schsymb52
                 fields[i].SetBounds(130, 12 + i * 30, i == 0 ? 280 : 80, 20);
                 Controls.Add(fields[i]);
             }
-            Button ok = new Button { Text = "OK", Location = new Point(250, 135) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 135) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(250, 135);
         }
     }
 }
