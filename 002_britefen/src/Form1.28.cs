@@ -377,7 +377,6 @@ namespace britefen
                     {
                         continue;
                     }
-                    fname = fname.ToUpper();
                     s = "";
                     int j = 1;
                     while (j <= fname.Length)
@@ -392,7 +391,7 @@ namespace britefen
                         }
                         j++;
                     }
-                    if (s == "PCB.BMP")
+                    if (s.ToUpper() == "PCB.BMP")
                     {
                         MessageBox.Show("PCB.BMP is a system file, choose another name");
                         continue;
