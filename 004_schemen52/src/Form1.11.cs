@@ -722,7 +722,7 @@ namespace schemen52
                 }
                 try
                 {
-                    bitmap.Save(fname, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    bitmap.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
                 catch (Exception er)
                 {
