@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using pcbsymb52;
 using Xunit;
 
-// Group 10: status, realign definition (menu and context menu), undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg)
+// Group 10: status, realign definition (menu and context menu), undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg), Help
 // and closing, which saves pcbsymb.def. (Help is left out: Mono's shell execute refuses manual.htm here, see the report.)
 public class StatusJobTests
 {
@@ -22,7 +22,7 @@ public class StatusJobTests
     }
 
     [Fact]
-    public void StatusRealignUndoRedoCaptureAndClosing()
+    public void StatusRealignUndoRedoCaptureHelpAndClosing()
     {
         string drive = Harness.PrepareDrive();
         Form1 form = Harness.Start(() => new Form1());
@@ -62,6 +62,9 @@ public class StatusJobTests
             JobSteps.Menu(form, "Main Menu", "Screen capture");
             byte[] image = File.ReadAllBytes(jpg);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2));
+
+            // Help hands manual.htm to the shell, which runs it (it opens itself with xdg-open)
+            Harness.Call(form, "helpclick", form, EventArgs.Empty);
 
             JobSteps.Menu(form, "Options", "Imperial/Metric");   // imp_metric 0 -> 1, saved on closing
         }
