@@ -1894,7 +1894,7 @@ namespace schemen52
         };
         //////////////////
 
-        if ((mode == mode_editsymbol) && (e.Button == MouseButtons.Left))
+        if ((mode == mode_editsymbol || mode == mode_movesymbol) && (e.Button == MouseButtons.Left))
         {
             tracksy = snapax(mouseytmp + middley);
             tracksx = snapax(mousextmp + middlex);
