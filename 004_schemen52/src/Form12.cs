@@ -1,32 +1,18 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace schemen52
 {
     // Symbol reference number (1-65500).
-    public class Form12 : Form
+    public class Form12 : Dialog
     {
         public TextBox textBox1 = new TextBox();
-        public int dr;
 
         public Form12()
         {
             Text = "Reference number";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
-            Controls.Add(new Label { Text = "Reference number (1-65500):", Location = new Point(10, 15), AutoSize = true });
-            textBox1.SetBounds(200, 12, 80, 20);
-            Controls.Add(textBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 55) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 55) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Frame(this, 420, 90);
+            Row(this, "Reference number (1-65500):", textBox1, 200, 12, 80);
+            Buttons(this, 250, 55);
         }
     }
 }

@@ -1,32 +1,18 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace schemen52
 {
     // Symbol value (up to 100 characters).
-    public class Form14 : Form
+    public class Form14 : Dialog
     {
         public TextBox textBox1 = new TextBox();
-        public int dr;
 
         public Form14()
         {
             Text = "Symbol value";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
-            Controls.Add(new Label { Text = "Value:", Location = new Point(10, 15), AutoSize = true });
-            textBox1.SetBounds(200, 12, 210, 20);
-            Controls.Add(textBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 55) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 55) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Frame(this, 420, 90);
+            Row(this, "Value:", textBox1, 200, 12, 210);
+            Buttons(this, 250, 55);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace schemen52
@@ -11,19 +10,9 @@ namespace schemen52
         public Form19()
         {
             Text = "Find netname";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
-            Controls.Add(new Label { Text = "Net name:", Location = new Point(10, 15), AutoSize = true });
-            textBox1.SetBounds(200, 12, 210, 20);
-            Controls.Add(textBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 55), DialogResult = DialogResult.OK };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 55), DialogResult = DialogResult.Cancel };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Dialog.Frame(this, 420, 90);
+            Dialog.Row(this, "Net name:", textBox1, 200, 12, 210);
+            Dialog.Buttons(this, 250, 55);
         }
     }
 }

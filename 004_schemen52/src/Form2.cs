@@ -1,32 +1,18 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace schemen52
 {
     // New text: the string of the text to place (an empty string cancels).
-    public class Form2 : Form
+    public class Form2 : Dialog
     {
         public TextBox textBox1 = new TextBox();
-        public int dr;
 
         public Form2()
         {
             Text = "New text";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
-            Controls.Add(new Label { Text = "Text:", Location = new Point(10, 15), AutoSize = true });
-            textBox1.SetBounds(200, 12, 210, 20);
-            Controls.Add(textBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 55) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 55) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Frame(this, 420, 90);
+            Row(this, "Text:", textBox1, 200, 12, 210);
+            Buttons(this, 250, 55);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace schemen52
@@ -11,20 +10,10 @@ namespace schemen52
         public Form200()
         {
             Text = "Create new schematic sheet";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
-            Controls.Add(new Label { Text = "Sheet size:", Location = new Point(10, 15), AutoSize = true });
+            Dialog.Frame(this, 420, 90);
             comboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
-            comboBox1.SetBounds(200, 12, 210, 20);
-            Controls.Add(comboBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 55), DialogResult = DialogResult.OK };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 55), DialogResult = DialogResult.Cancel };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Dialog.Row(this, "Sheet size:", comboBox1, 200, 12, 210);
+            Dialog.Buttons(this, 250, 55);
         }
     }
 }

@@ -7,10 +7,10 @@ namespace schemen52
 {
     // Library browser: lists the definitions of the .slb (libraryfname) with their reference type
     // (names from reffname, schem.rf$) and returns the chosen one's index in dialogselection (-1 = none).
-    public class Form3 : Form
+    public class Form3 : Dialog
     {
         public string drivestring = "", reffname = "", libraryfname = "";
-        public int dr, dialogselection = -1;
+        public int dialogselection = -1;
         public ListBox listBox1 = new ListBox();
         public Button button1 = new Button { Text = "OK" };
         public Button button2 = new Button { Text = "Cancel" };

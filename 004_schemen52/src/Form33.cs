@@ -4,29 +4,18 @@ using System.Windows.Forms;
 namespace schemen52
 {
     // New symbol from already used list: a definition of the schematic's own library.
-    public class Form33 : Form
+    public class Form33 : Dialog
     {
         public ListBox listBox1 = new ListBox();
-        public int dr;
 
         public Form33()
         {
             Text = "New symbol";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(340, 330);
+            Frame(this, 340, 330);
             Controls.Add(new Label { Text = "Symbols already used:", Location = new Point(10, 10), AutoSize = true });
             listBox1.SetBounds(10, 30, 320, 255);
             Controls.Add(listBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(170, 295) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(255, 295) };
-            ok.Click += delegate { dr = 1; Close(); };
-            cancel.Click += delegate { dr = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Buttons(this, 170, 295);
         }
     }
 }

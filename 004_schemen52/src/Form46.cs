@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace schemen52
@@ -13,26 +12,14 @@ namespace schemen52
         public Form46()
         {
             Text = "Print";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 150);
-            Controls.Add(new Label { Text = "Printer resolution:", Location = new Point(10, 15), AutoSize = true });
+            Dialog.Frame(this, 420, 150);
             comboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
-            comboBox1.SetBounds(150, 12, 260, 20);
-            Controls.Add(comboBox1);
-            Controls.Add(new Label { Text = "Sheet size:", Location = new Point(10, 45), AutoSize = true });
+            Dialog.Row(this, "Printer resolution:", comboBox1, 150, 12, 260);
             comboBox2.DropDownStyle = ComboBoxStyle.DropDownList;
-            comboBox2.SetBounds(150, 42, 260, 20);
-            Controls.Add(comboBox2);
+            Dialog.Row(this, "Sheet size:", comboBox2, 150, 42, 260);
             checkBox1.SetBounds(150, 72, 200, 24);
             Controls.Add(checkBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 115), DialogResult = DialogResult.OK };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 115), DialogResult = DialogResult.Cancel };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Dialog.Buttons(this, 250, 115);
         }
     }
 }

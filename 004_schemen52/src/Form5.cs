@@ -11,20 +11,12 @@ namespace schemen52
         public Form5()
         {
             Text = "Load previous file";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(520, 300);
+            Dialog.Frame(this, 520, 300);
             Controls.Add(new Label { Text = "Previous files:", Location = new Point(10, 10), AutoSize = true });
             listBox1.SetBounds(10, 30, 500, 220);
             Controls.Add(listBox1);
             listBox1.HorizontalScrollbar = true;
-            Button ok = new Button { Text = "OK", Location = new Point(350, 265), DialogResult = DialogResult.OK };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(435, 265), DialogResult = DialogResult.Cancel };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Dialog.Buttons(this, 350, 265);
         }
     }
 }
