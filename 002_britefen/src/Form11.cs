@@ -4,21 +4,14 @@ using System.Windows.Forms;
 namespace britefen
 {
     // (X) track net name: textBox2 = old net name (shown), textBox1 = new net name (16 characters, no spaces).
-    public class Form11 : Form
+    public class Form11 : Dialog
     {
-        public int dr;
         public TextBox textBox2 = new TextBox();
         public TextBox textBox1 = new TextBox();
 
         public Form11()
         {
-            Text = "Track net name";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(275, 111);
+            Frame("Track net name", 275, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Old net name:";
             caption1.SetBounds(10, 15, 100, 20);
@@ -29,17 +22,8 @@ namespace britefen
             caption2.Text = "New net name:";
             caption2.SetBounds(10, 43, 100, 20);
             textBox1.SetBounds(115, 40, 150, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(105, 76, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(190, 76, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { caption1, textBox2, caption2, textBox1, ok, cancel });
+            Controls.AddRange(new Control[] { caption1, textBox2, caption2, textBox1 });
+            Buttons(105, 76);
         }
     }
 }

@@ -4,21 +4,14 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Change via size / Set all via size / Change via sizes inside block: textBox1 = hole, textBox2 = outer size.
-    public class Form12 : Form
+    public class Form12 : Dialog
     {
-        public int dr;
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
 
         public Form12()
         {
-            Text = "Via size";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(260, 111);
+            Frame("Via size", 260, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Via hole size (thou):";
             caption1.SetBounds(10, 15, 150, 20);
@@ -27,17 +20,8 @@ namespace britefen
             caption2.Text = "Via outer size (thou):";
             caption2.SetBounds(10, 43, 150, 20);
             textBox2.SetBounds(165, 40, 80, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(90, 76, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(175, 76, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2, ok, cancel });
+            Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2 });
+            Buttons(90, 76);
         }
     }
 }

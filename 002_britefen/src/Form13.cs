@@ -4,9 +4,8 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Text attributes: textBox1..5 = text, width, size, angle, layer (the caller fills them in and sets TabIndex).
-    public class Form13 : Form
+    public class Form13 : Dialog
     {
-        public int dr;
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
         public TextBox textBox3 = new TextBox();
@@ -15,13 +14,7 @@ namespace britefen
 
         public Form13()
         {
-            Text = "Text attributes";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(425, 195);
+            Frame("Text attributes", 425, 195, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Text:";
             caption1.SetBounds(10, 15, 150, 20);
@@ -42,17 +35,8 @@ namespace britefen
             caption5.Text = "Layer (0-128):";
             caption5.SetBounds(10, 127, 150, 20);
             textBox5.SetBounds(165, 124, 250, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(255, 160, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(340, 160, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2, caption3, textBox3, caption4, textBox4, caption5, textBox5, ok, cancel });
+            Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2, caption3, textBox3, caption4, textBox4, caption5, textBox5 });
+            Buttons(255, 160);
         }
     }
 }

@@ -4,33 +4,17 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Load / Load previous file when the board is not empty: OK (dr = 1) discards it, Cancel keeps it.
-    public class Form2 : Form
+    public class Form2 : Dialog
     {
-        public int dr;
 
         public Form2()
         {
-            Text = "Load PCB";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(300, 100);
+            Frame("Load PCB", 300, 100, taskbar: false);
             Label message = new Label();
             message.Text = "The current PCB will be discarded.\nLoad another PCB?";
             message.SetBounds(10, 12, 280, 40);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(130, 62, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(215, 62, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { message, ok, cancel });
+            Controls.AddRange(new Control[] { message });
+            Buttons(130, 62);
         }
     }
 }

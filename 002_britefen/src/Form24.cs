@@ -4,9 +4,8 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Autoroute/Autoplace Options: the caller fills the fields in from its settings and reads them back on OK (dr = 1).
-    public class Form24 : Form
+    public class Form24 : Dialog
     {
-        public int dr;
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
         public TextBox textBox3 = new TextBox();
@@ -17,13 +16,7 @@ namespace britefen
 
         public Form24()
         {
-            Text = "Autoroute/Autoplace Options";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(320, 245);
+            Frame("Autoroute/Autoplace Options", 320, 245, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Autoroute layers (1-127):";
             caption1.SetBounds(10, 15, 210, 20);
@@ -46,18 +39,9 @@ namespace britefen
             checkBox2.SetBounds(10, 151, 300, 20);
             checkBox3.Text = "Autoplace to half grid";
             checkBox3.SetBounds(10, 176, 300, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(150, 210, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(235, 210, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
             Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2, caption3, textBox3, caption4, textBox4,
-                checkBox1, checkBox2, checkBox3, ok, cancel });
+                checkBox1, checkBox2, checkBox3 });
+            Buttons(150, 210);
         }
     }
 }

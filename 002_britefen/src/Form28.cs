@@ -4,9 +4,8 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Ctrl G - Grid: radioButton1..7 = snapmode 0..6 (freehand, tenth ... full grid); OK sets dr = 1.
-    public class Form28 : Form
+    public class Form28 : Dialog
     {
-        public int dr;
         public RadioButton radioButton1 = new RadioButton();
         public RadioButton radioButton2 = new RadioButton();
         public RadioButton radioButton3 = new RadioButton();
@@ -17,13 +16,7 @@ namespace britefen
 
         public Form28()
         {
-            Text = "Grid";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(260, 225);
+            Frame("Grid", 260, 225, taskbar: false);
             RadioButton[] radios = { radioButton1, radioButton2, radioButton3, radioButton4, radioButton5, radioButton6, radioButton7 };
             string[] names = { "Freehand", "Tenth grid (10 thou)", "Fifth grid (20 thou)", "Quarter grid (25 thou)",
                 "Third grid (33 thou)", "Half grid (50 thou)", "Full grid (100 thou)" };
@@ -33,17 +26,7 @@ namespace britefen
                 radios[i].SetBounds(10, 10 + i * 25, 240, 20);
                 Controls.Add(radios[i]);
             }
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(90, 190, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(175, 190, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { ok, cancel });
+            Buttons(90, 190);
         }
     }
 }

@@ -4,19 +4,12 @@ using System.Windows.Forms;
 namespace britefen
 {
     // New/edit track ends on another net on the same layer: dr = 0 merge the nets, 1 don't merge, 2 cancel (also when closed).
-    public class Form29 : Form
+    public class Form29 : Dialog
     {
-        public int dr = 2;
-
         public Form29()
         {
-            Text = "Merge nets";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(320, 100);
+            Frame("Merge nets", 320, 100, taskbar: false);
+            dr = 2;
             Label message = new Label();
             message.Text = "The track meets another net on this layer.\nMerge the two nets?";
             message.SetBounds(10, 12, 300, 40);

@@ -4,22 +4,15 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Create new pcb outline: label1 = units (set by the caller), textBox1/textBox2 = width/height read as Double.
-    public class Form3 : Form
+    public class Form3 : Dialog
     {
-        public int dr;
         public Label label1 = new Label();
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
 
         public Form3()
         {
-            Text = "Create new pcb outline";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(260, 137);
+            Frame("Create new pcb outline", 260, 137, taskbar: false);
             label1.Text = "Inches";
             label1.SetBounds(10, 12, 185, 20);
             Label caption1 = new Label();
@@ -30,17 +23,8 @@ namespace britefen
             caption2.Text = "Height:";
             caption2.SetBounds(10, 69, 80, 20);
             textBox2.SetBounds(95, 66, 100, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(90, 102, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(175, 102, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { label1, caption1, textBox1, caption2, textBox2, ok, cancel });
+            Controls.AddRange(new Control[] { label1, caption1, textBox1, caption2, textBox2 });
+            Buttons(90, 102);
         }
     }
 }

@@ -5,9 +5,8 @@ namespace britefen
 {
     // Repeat and Place Relative: label1 = units (set by the caller), comboBox1/comboBox2 = X/Y shift (the index is read),
     // radioButton1/radioButton2 = X + / X -, radioButton3 = Y - (else Y +), textBox1 = number of repeats. OK sets dr = 1.
-    public class Form30 : Form
+    public class Form30 : Dialog
     {
-        public int dr;
         public Label label1 = new Label();
         public ComboBox comboBox1 = new ComboBox();
         public ComboBox comboBox2 = new ComboBox();
@@ -18,13 +17,7 @@ namespace britefen
 
         public Form30()
         {
-            Text = "Repeat and Place Relative";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(320, 205);
+            Frame("Repeat and Place Relative", 320, 205, taskbar: false);
             label1.Text = "Inches";
             label1.SetBounds(10, 10, 300, 20);
             Label caption1 = new Label();
@@ -56,17 +49,8 @@ namespace britefen
             caption3.Text = "Number of repeats:";
             caption3.SetBounds(10, 141, 160, 20);
             textBox1.SetBounds(185, 138, 125, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(150, 170, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(235, 170, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { caption3, textBox1, label1, caption1, comboBox1, xsign, caption2, comboBox2, ysign, ok, cancel });
+            Controls.AddRange(new Control[] { caption3, textBox1, label1, caption1, comboBox1, xsign, caption2, comboBox2, ysign });
+            Buttons(150, 170);
         }
     }
 }

@@ -4,21 +4,14 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Track top layer view: textBox1 = current top layer (read only), textBox2 = new top layer.
-    public class Form32 : Form
+    public class Form32 : Dialog
     {
-        public int dr;
         public TextBox textBox1 = new TextBox();
         public TextBox textBox2 = new TextBox();
 
         public Form32()
         {
-            Text = "Track top layer view";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(260, 111);
+            Frame("Track top layer view", 260, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Current top layer:";
             caption1.SetBounds(10, 15, 150, 20);
@@ -29,17 +22,8 @@ namespace britefen
             caption2.Text = "New top layer (0-127):";
             caption2.SetBounds(10, 43, 150, 20);
             textBox2.SetBounds(165, 40, 80, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(90, 76, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(175, 76, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2, ok, cancel });
+            Controls.AddRange(new Control[] { caption1, textBox1, caption2, textBox2 });
+            Buttons(90, 76);
         }
     }
 }

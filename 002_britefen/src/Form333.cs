@@ -7,9 +7,8 @@ namespace britefen
 {
     // Library browser: lists the definitions of libraryfname (.plb) with their reference prefix from
     // reffname (schem.rf$). OK: dr = 1, dialogselection = index of the chosen definition (-1 = none).
-    public class Form333 : Form
+    public class Form333 : Dialog
     {
-        public int dr;
         public int dialogselection = -1;
         public string reffname;
         public string libraryfname;
@@ -18,8 +17,6 @@ namespace britefen
         public Form333()
         {
             Label label1 = new Label();
-            Button button1 = new Button();
-            Button button2 = new Button();
             Text = "Library";
             ClientSize = new Size(460, 420);
             MinimizeBox = false;
@@ -28,19 +25,10 @@ namespace britefen
             label1.SetBounds(12, 12, 436, 18);
             listBox1.SetBounds(12, 32, 436, 340);
             listBox1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            button1.Text = "OK";
-            button1.DialogResult = DialogResult.OK;
-            button1.SetBounds(278, 382, 80, 26);
-            button1.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            button1.Click += delegate { dialogselection = listBox1.SelectedIndex; dr = 1; };
-            button2.Text = "Cancel";
-            button2.DialogResult = DialogResult.Cancel;
-            button2.SetBounds(368, 382, 80, 26);
-            button2.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            Controls.AddRange(new Control[] { label1, listBox1 });
+            Button button1 = Answers(278, 382, anchor: AnchorStyles.Bottom | AnchorStyles.Right);
+            button1.Click += delegate { dialogselection = listBox1.SelectedIndex; };
             listBox1.DoubleClick += delegate { if (listBox1.SelectedIndex >= 0) button1.PerformClick(); };
-            Controls.AddRange(new Control[] { label1, listBox1, button1, button2 });
-            AcceptButton = button1;
-            CancelButton = button2;
             ActiveControl = listBox1;
             Load += delegate { listdefinitions(); };
         }

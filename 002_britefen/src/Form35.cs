@@ -5,9 +5,8 @@ namespace britefen
 {
     // Blockmode Print: radioButton1..3 = zoom 1..3 (4x, 2x, actual size); checkBox1..5 = power plane, mirror Y,
     // mirror X, invert, landscape. OK sets dr = 1.
-    public class Form35 : Form
+    public class Form35 : Dialog
     {
-        public int dr;
         public RadioButton radioButton1 = new RadioButton();
         public RadioButton radioButton2 = new RadioButton();
         public RadioButton radioButton3 = new RadioButton();
@@ -19,13 +18,7 @@ namespace britefen
 
         public Form35()
         {
-            Text = "Print";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(300, 250);
+            Frame("Print", 300, 250, taskbar: false);
             GroupBox scale = new GroupBox();
             scale.Text = "Scale";
             scale.SetBounds(10, 5, 280, 95);
@@ -45,17 +38,8 @@ namespace britefen
                 boxes[i].SetBounds(10, 105 + i * 22, 280, 20);
                 Controls.Add(boxes[i]);
             }
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(130, 215, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(215, 215, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { scale, ok, cancel });
+            Controls.AddRange(new Control[] { scale });
+            Buttons(130, 215);
         }
     }
 }

@@ -5,20 +5,15 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Progress of autoplace/autoroute (non-modal). The caller sets dr = 1, calls Show() and stops when dr == 0.
-    public class Form38 : Form
+    public class Form38 : Dialog
     {
-        public int dr;
         public TextBox textBox1 = new TextBox();
 
         public Form38()
         {
             Label label1 = new Label();
             Button button1 = new Button();
-            Text = "Progress";
-            ClientSize = new Size(460, 110);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            Frame("Progress", 460, 110);
             StartPosition = FormStartPosition.CenterScreen;
             label1.Text = "Progress:";
             label1.SetBounds(12, 12, 436, 18);

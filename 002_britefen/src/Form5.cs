@@ -4,35 +4,19 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Change segment layer: textBox1 = layer of this segment (the caller fills in the current one).
-    public class Form5 : Form
+    public class Form5 : Dialog
     {
-        public int dr;
         public TextBox textBox1 = new TextBox();
 
         public Form5()
         {
-            Text = "Segment layer";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(345, 83);
+            Frame("Segment layer", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Layer of this segment (0-127):";
             caption1.SetBounds(10, 15, 240, 20);
             textBox1.SetBounds(255, 12, 80, 20);
-            Button ok = new Button();
-            ok.Text = "OK";
-            ok.SetBounds(175, 48, 75, 25);
-            ok.Click += delegate { dr = 1; Close(); };
-            Button cancel = new Button();
-            cancel.Text = "Cancel";
-            cancel.SetBounds(260, 48, 75, 25);
-            cancel.Click += delegate { dr = 0; Close(); };
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.AddRange(new Control[] { caption1, textBox1, ok, cancel });
+            Controls.AddRange(new Control[] { caption1, textBox1 });
+            Buttons(175, 48);
         }
     }
 }

@@ -5,9 +5,8 @@ using System.Windows.Forms;
 namespace britefen
 {
     // Copper pour: net name of each layer's pour (dg1, columns set by the caller) and the pour underlap (textBox1).
-    public class Window37 : Form
+    public class Window37 : Dialog
     {
-        public int dr;
         public int maxlayers;
         public DataGridView dg1 = new DataGridView();
         public TextBox textBox1 = new TextBox();
@@ -15,8 +14,6 @@ namespace britefen
         public Window37()
         {
             Label label1 = new Label();
-            Button button1 = new Button();
-            Button button2 = new Button();
             Text = "Copper pour net names";
             ClientSize = new Size(640, 480);
             StartPosition = FormStartPosition.CenterParent;
@@ -26,19 +23,8 @@ namespace britefen
             dg1.SetBounds(12, 44, 616, 388);
             dg1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             dg1.AllowUserToAddRows = false;
-            button1.Text = "OK";
-            button1.SetBounds(458, 442, 80, 26);
-            button1.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            button1.DialogResult = DialogResult.OK;
-            button1.Click += delegate { dr = 1; };
-            button2.Text = "Cancel";
-            button2.SetBounds(548, 442, 80, 26);
-            button2.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            button2.DialogResult = DialogResult.Cancel;
-            Controls.AddRange(new Control[] { label1, textBox1, dg1, button1, button2 });
-            AcceptButton = button1;
-            CancelButton = button2;
-            VisibleChanged += delegate { if (Visible) dr = 0; };
+            Controls.AddRange(new Control[] { label1, textBox1, dg1 });
+            Answers(458, 442, anchor: AnchorStyles.Bottom | AnchorStyles.Right);
         }
     }
 }
