@@ -181,38 +181,6 @@ namespace schsymb52
             {
                 System.Windows.Forms.MessageBox.Show(Convert.ToString(err));
             }
-
-            try
-            {
-                string st = string.Empty;
-
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-                key = key.OpenSubKey(@"SOFTWARE\demo52");
-                // If the RegKey wasn't found, try the other, 32-bit area in the registry
-                if (key != null)
-                {
-                    st = key.GetValue("drive").ToString();
-                    key.Close();
-                }
-                else
-                {
-                    st = string.Empty;
-                    key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32);
-                    key = key.OpenSubKey(@"SOFTWARE\demo52");
-                    // If the RegKey wasn't found, we give up
-                    if (key != null)
-                    {
-                        st = key.GetValue("drive").ToString();
-                        key.Close();
-                    }
-                }
-                if ((object)st == null) MessageBox.Show("Cant read registry.");
-                demostring = st;
-            }
-            catch (System.Exception err)
-            {
-                System.Windows.Forms.MessageBox.Show(Convert.ToString(err));
-            }
         }
 
         protected override void Dispose(bool disposing)
