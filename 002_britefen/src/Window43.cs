@@ -19,11 +19,12 @@ namespace britefen
             dg1.SetBounds(12, 12, 676, 440);
             dg1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             dg1.AllowUserToAddRows = false;
-            dg1.ColumnCount = 2;
+            dg1.ColumnCount = 3;    // the caller adds its rows from a 3-value array that the aperture table also fills
             dg1.Columns[0].Name = "T-Number";
             dg1.Columns[0].ReadOnly = true;
             dg1.Columns[1].Name = "Drill size (thou)";
             dg1.Columns[1].Width = 150;
+            dg1.Columns[2].Visible = false;
             button1.Text = "OK";
             button1.DialogResult = DialogResult.OK;
             button1.SetBounds(608, 462, 80, 26);

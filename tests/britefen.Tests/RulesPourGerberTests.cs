@@ -99,8 +99,8 @@ public class RulesPourGerberTests
         try
         {
             Harness.AnswerFile(output + "copper.gbr");
-            // (the aperture table, Form40's checkBox1, is left off: Mono's DataGridView throws on the caller's 3-cell Rows.Add)
-            Harness.Answer<britefen.Form40>(d => { d.textBox2.Text = "1"; Harness.Press(d, "OK"); });
+            Harness.Answer<britefen.Form40>(d => { d.textBox2.Text = "1"; d.checkBox1.Checked = true; Harness.Press(d, "OK"); });
+            Harness.Answer<britefen.Window42>(d => { d.dg1.Rows[1].Cells[1].Value = "70"; Harness.Press(d, "OK"); });  // D-11 from the table
             Harness.Answer<Form>(m =>
             {
                 Harness.AnswerFile(output + "board.drl");
@@ -111,7 +111,7 @@ public class RulesPourGerberTests
             }, f => f.GetType().Name == "MessageBoxForm");
             BoardMaker.Menu(form, "gerberimportclick");
             int[] holes = Harness.Get<int[]>(form, "holesizes");
-            Assert.Equal(new[] { 50, 0 }, holes.Skip(1).Take(2));
+            Assert.Equal(new[] { 50, 0, 70 }, holes.Skip(1).Take(3));
             Assert.Equal(40, Harness.Get<int[]>(form, "drillholesizes")[1]);
             int[] t = Harness.Get<int[]>(form, "trackdata");
             Assert.NotEqual(65535, t[1]);
