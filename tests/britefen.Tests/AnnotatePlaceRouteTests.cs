@@ -161,9 +161,13 @@ public class AnnotatePlaceRouteTests
             Harness.Answer<britefen.Form107>(d => { d.textBox1.Text = "30"; Harness.Press(d, "OK"); });
             BoardMaker.Menu(form, "settrackmaxwidth");
             Assert.Equal(30, Data(form, "trackdata")[17 + 9 + 6]);
-            // mitre finds no corner far enough from the pins on so small a board: the board stays routed
+            // mitre: an insert left of R1 stretches the routed jogs beside its pins to 200, far enough from them; the corner at (x - 200, y) is cut
             BoardMaker.Menu(form, "autorouteclick");
+            int[] r1 = Places(form);
+            BoardMaker.Menu(form, "insvertclick");
+            BoardMaker.Click(form, r1[0] - 50, r1[1]);
             BoardMaker.Menu(form, "mitreclick");
+            Assert.Equal(new[] { r1[0], r1[1], r1[0] - 100, r1[1] + 100 }, new[] { 26, 27, 35, 36 }.Select(i => Data(form, "trackdata")[i]));
             Assert.Equal(100, (int)Harness.Call(form, "percentrouted"));
             BoardMaker.Menu(form, "legacyclick");
             Assert.Equal(3, Places(form).Length / 2);

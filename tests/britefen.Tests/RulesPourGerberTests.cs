@@ -49,6 +49,24 @@ public class RulesPourGerberTests
             BoardMaker.Menu(form, "clearstartclick");
             Assert.True(Open<britefen.Form16>());
             BoardMaker.Menu(form, "clearunhighlightclick");
+
+            // via steps: the routed net 0 runs from R1.1 at (x, y) left to (x - 100, y), then down; the user picks that corner (F1, click)
+            // and puts the next segment on layer 2 (L): a via at each end of it. Next visits the first via (hole 37 < 100),
+            // "Stop here to edit this via" with Next stays on the second, selected in track edit mode 3
+            BoardMaker.Menu(form, "autorouteclick");
+            int[] s = Harness.Get<int[]>(form, "symboldata");   // R1 at s[1], s[2]
+            Harness.Call(form, "keydown2", form, new KeyEventArgs(Keys.F1));
+            BoardMaker.Click(form, s[1] - 100, s[2]);
+            Harness.Answer<britefen.Form5>(d => { d.textBox1.Text = "2"; Harness.Press(d, "OK"); });
+            Harness.Call(form, "keydown2", form, new KeyEventArgs(Keys.L));
+            var vias = new System.Collections.Generic.List<int>();
+            Action<britefen.Form49, bool> step = (d, stop) => { vias.Add(Harness.Get<int>(form, "trackmaxadd")); msgs.Add(d.textBox1.Text); d.checkBox1.Checked = stop; Harness.Press(d, "Next"); };
+            Harness.Answer<britefen.Form49>(d => { Harness.Answer<britefen.Form49>(d2 => step(d2, true)); step(d, false); });
+            Harness.Answer<britefen.Form48>(d => { d.textBox1.Text = "100"; Harness.Press(d, "OK"); });
+            msgs.Clear();
+            BoardMaker.Menu(form, "viasoutofrangeclick");
+            Assert.Equal(new[] { "37", "37" }, msgs);
+            Assert.Equal(new[] { 26, 35, 3, 35 }, vias.Concat(new[] { Harness.Get<int>(form, "mode"), Harness.Get<int>(form, "trackmaxadd") }));
         }
         finally { BoardMaker.Close(form); }
     }
