@@ -3,21 +3,22 @@ using System.Windows.Forms;
 
 namespace britefen
 {
-    // What the dialogs that answer in dr share: a fixed frame, and an OK and a Cancel button.
+    // What the dialogs share: a fixed frame, and an OK and a Cancel button.
     public class Dialog : Form
     {
         public int dr;
 
-        // A fixed frame of this client size without maximise and minimise boxes, centred on the caller.
-        protected void Frame(string text, int width, int height, bool taskbar = true)
+        // A fixed frame of this client size without maximise and minimise boxes, centred on the caller;
+        // the dialogs that answer in DialogResult only use it too.
+        internal static void Frame(Form f, string text, int width, int height, bool taskbar = true)
         {
-            Text = text;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = taskbar;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(width, height);
+            f.Text = text;
+            f.FormBorderStyle = FormBorderStyle.FixedDialog;
+            f.MaximizeBox = false;
+            f.MinimizeBox = false;
+            f.ShowInTaskbar = taskbar;
+            f.StartPosition = FormStartPosition.CenterParent;
+            f.ClientSize = new Size(width, height);
         }
 
         // OK (dr = 1) at x, y and Cancel (dr = 0) beside it, 75 x 25; both close the dialog.

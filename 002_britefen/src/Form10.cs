@@ -10,7 +10,7 @@ namespace britefen
 
         public Form10()
         {
-            Frame("Segment width", 345, 83, taskbar: false);
+            Frame(this, "Segment width", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Segment width (1-2000 thou):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -12,7 +12,7 @@ namespace britefen
         public Form107()
         {
             Label label1 = new Label();
-            Frame("Track width", 320, 110);
+            Frame(this, "Track width", 320, 110);
             label1.Text = "Track width (thou, 1-2000):";
             label1.SetBounds(12, 15, 190, 18);
             textBox1.SetBounds(208, 12, 100, 22);

@@ -11,7 +11,7 @@ namespace britefen
 
         public Form11()
         {
-            Frame("Track net name", 275, 111, taskbar: false);
+            Frame(this, "Track net name", 275, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Old net name:";
             caption1.SetBounds(10, 15, 100, 20);

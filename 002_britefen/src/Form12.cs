@@ -11,7 +11,7 @@ namespace britefen
 
         public Form12()
         {
-            Frame("Via size", 260, 111, taskbar: false);
+            Frame(this, "Via size", 260, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Via hole size (thou):";
             caption1.SetBounds(10, 15, 150, 20);

@@ -14,7 +14,7 @@ namespace britefen
 
         public Form13()
         {
-            Frame("Text attributes", 425, 195, taskbar: false);
+            Frame(this, "Text attributes", 425, 195, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Text:";
             caption1.SetBounds(10, 15, 150, 20);

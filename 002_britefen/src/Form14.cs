@@ -10,7 +10,7 @@ namespace britefen
 
         public Form14()
         {
-            Frame("New text", 365, 83, taskbar: false);
+            Frame(this, "New text", 365, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Text:";
             caption1.SetBounds(10, 15, 40, 20);

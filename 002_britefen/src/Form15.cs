@@ -9,7 +9,7 @@ namespace britefen
 
         public Form15()
         {
-            Frame("Erase block", 300, 100, taskbar: false);
+            Frame(this, "Erase block", 300, 100, taskbar: false);
             Label message = new Label();
             message.Text = "Erase everything inside the block?";
             message.SetBounds(10, 12, 280, 40);

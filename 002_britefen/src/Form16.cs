@@ -8,13 +8,7 @@ namespace britefen
     {
         public Form16()
         {
-            Text = "Clearance check";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(300, 100);
+            Dialog.Frame(this, "Clearance check", 300, 100, false);
             Label message = new Label();
             message.Text = "Clearance errors found.\nThe errors are highlighted on the PCB.";
             message.SetBounds(10, 12, 280, 40);

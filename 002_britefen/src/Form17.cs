@@ -10,13 +10,7 @@ namespace britefen
 
         public Form17()
         {
-            Text = "Net length";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(285, 83);
+            Dialog.Frame(this, "Net length", 285, 83, false);
             Label caption1 = new Label();
             caption1.Text = "Total net length:";
             caption1.SetBounds(10, 15, 110, 20);

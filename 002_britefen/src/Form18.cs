@@ -10,7 +10,7 @@ namespace britefen
 
         public Form18()
         {
-            Frame("Symbol angle", 345, 83, taskbar: false);
+            Frame(this, "Symbol angle", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Symbol angle (0-359 degrees):";
             caption1.SetBounds(10, 15, 240, 20);

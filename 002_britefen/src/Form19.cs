@@ -11,7 +11,7 @@ namespace britefen
 
         public Form19()
         {
-            Frame("New symbol from already used list", 300, 300, taskbar: false);
+            Frame(this, "New symbol from already used list", 300, 300, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Symbols already used:";
             caption1.SetBounds(10, 10, 280, 20);

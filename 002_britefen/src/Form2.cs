@@ -9,7 +9,7 @@ namespace britefen
 
         public Form2()
         {
-            Frame("Load PCB", 300, 100, taskbar: false);
+            Frame(this, "Load PCB", 300, 100, taskbar: false);
             Label message = new Label();
             message.Text = "The current PCB will be discarded.\nLoad another PCB?";
             message.SetBounds(10, 12, 280, 40);

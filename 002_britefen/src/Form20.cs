@@ -10,7 +10,7 @@ namespace britefen
 
         public Form20()
         {
-            Frame("Reference number", 345, 83, taskbar: false);
+            Frame(this, "Reference number", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Reference number (1-65500):";
             caption1.SetBounds(10, 15, 240, 20);

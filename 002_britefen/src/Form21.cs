@@ -11,7 +11,7 @@ namespace britefen
 
         public Form21()
         {
-            Frame("Pin swap", 260, 111, taskbar: false);
+            Frame(this, "Pin swap", 260, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "First pin number:";
             caption1.SetBounds(10, 15, 130, 20);

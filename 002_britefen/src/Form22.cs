@@ -10,7 +10,7 @@ namespace britefen
 
         public Form22()
         {
-            Frame("Override pin/pad layer", 345, 83, taskbar: false);
+            Frame(this, "Override pin/pad layer", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Pin/pad layer (0-127):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -10,7 +10,7 @@ namespace britefen
 
         public Form23()
         {
-            Frame("Line up symbols vertically", 345, 83, taskbar: false);
+            Frame(this, "Line up symbols vertically", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Pitch (100-4000 thou):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -16,7 +16,7 @@ namespace britefen
 
         public Form24()
         {
-            Frame("Autoroute/Autoplace Options", 320, 245, taskbar: false);
+            Frame(this, "Autoroute/Autoplace Options", 320, 245, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Autoroute layers (1-127):";
             caption1.SetBounds(10, 15, 210, 20);

@@ -10,7 +10,7 @@ namespace britefen
 
         public Form25()
         {
-            Frame("Set clearance", 345, 83, taskbar: false);
+            Frame(this, "Set clearance", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Clearance (1-2000 thou):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -10,7 +10,7 @@ namespace britefen
 
         public Form26()
         {
-            Frame("Change pin/pad layers", 345, 83, taskbar: false);
+            Frame(this, "Change pin/pad layers", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Pin/pad layer (0-127):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -8,13 +8,7 @@ namespace britefen
     {
         public Form27()
         {
-            Text = "Swap autoplace";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(300, 100);
+            Dialog.Frame(this, "Swap autoplace", 300, 100, false);
             Label message = new Label();
             message.Text = "Swap made (see the progress window).\nContinue swap autoplace?";
             message.SetBounds(10, 12, 280, 40);

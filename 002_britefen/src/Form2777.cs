@@ -16,12 +16,7 @@ namespace britefen
             Label label2 = new Label();
             Button button1 = new Button();
             Button button2 = new Button();
-            Text = "Arc";
-            ClientSize = new Size(320, 140);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
+            Dialog.Frame(this, "Arc", 320, 140);
             label1.Text = "Arc start (degrees 0-360):";
             label1.SetBounds(12, 15, 190, 18);
             textBox1.SetBounds(208, 12, 100, 22);

@@ -16,7 +16,7 @@ namespace britefen
 
         public Form28()
         {
-            Frame("Grid", 260, 225, taskbar: false);
+            Frame(this, "Grid", 260, 225, taskbar: false);
             RadioButton[] radios = { radioButton1, radioButton2, radioButton3, radioButton4, radioButton5, radioButton6, radioButton7 };
             string[] names = { "Freehand", "Tenth grid (10 thou)", "Fifth grid (20 thou)", "Quarter grid (25 thou)",
                 "Third grid (33 thou)", "Half grid (50 thou)", "Full grid (100 thou)" };

@@ -8,7 +8,7 @@ namespace britefen
     {
         public Form29()
         {
-            Frame("Merge nets", 320, 100, taskbar: false);
+            Frame(this, "Merge nets", 320, 100, taskbar: false);
             dr = 2;
             Label message = new Label();
             message.Text = "The track meets another net on this layer.\nMerge the two nets?";

@@ -12,7 +12,7 @@ namespace britefen
 
         public Form3()
         {
-            Frame("Create new pcb outline", 260, 137, taskbar: false);
+            Frame(this, "Create new pcb outline", 260, 137, taskbar: false);
             label1.Text = "Inches";
             label1.SetBounds(10, 12, 185, 20);
             Label caption1 = new Label();

@@ -17,7 +17,7 @@ namespace britefen
 
         public Form30()
         {
-            Frame("Repeat and Place Relative", 320, 205, taskbar: false);
+            Frame(this, "Repeat and Place Relative", 320, 205, taskbar: false);
             label1.Text = "Inches";
             label1.SetBounds(10, 10, 300, 20);
             Label caption1 = new Label();

@@ -11,7 +11,7 @@ namespace britefen
 
         public Form31()
         {
-            Frame("Round track corner", 260, 109, taskbar: false);
+            Frame(this, "Round track corner", 260, 109, taskbar: false);
             label1.Text = "Corner radius";
             label1.SetBounds(10, 12, 235, 20);
             textBox1.SetBounds(10, 38, 80, 20);

@@ -17,7 +17,7 @@ namespace britefen
         {
             Label label1 = new Label();
             Label label2 = new Label();
-            Frame("Thou / millimetres", 320, 190);
+            Frame(this, "Thou / millimetres", 320, 190);
             radioButton1.Text = "Thou to millimetres";
             radioButton1.SetBounds(12, 12, 290, 22);
             radioButton2.Text = "Millimetres to thou";

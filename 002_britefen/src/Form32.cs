@@ -11,7 +11,7 @@ namespace britefen
 
         public Form32()
         {
-            Frame("Track top layer view", 260, 111, taskbar: false);
+            Frame(this, "Track top layer view", 260, 111, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Current top layer:";
             caption1.SetBounds(10, 15, 150, 20);

@@ -10,7 +10,7 @@ namespace britefen
 
         public Form33()
         {
-            Frame("Round off corners", 345, 83, taskbar: false);
+            Frame(this, "Round off corners", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Corner size (25-500 thou):";
             caption1.SetBounds(10, 15, 240, 20);

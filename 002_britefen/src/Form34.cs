@@ -10,13 +10,7 @@ namespace britefen
 
         public Form34()
         {
-            Text = "Continuity check";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(440, 200);
+            Dialog.Frame(this, "Continuity check", 440, 200, false);
             listBox1.SetBounds(10, 10, 420, 145);
             Button ok = new Button();
             ok.Text = "OK";

@@ -18,7 +18,7 @@ namespace britefen
 
         public Form35()
         {
-            Frame("Print", 300, 250, taskbar: false);
+            Frame(this, "Print", 300, 250, taskbar: false);
             GroupBox scale = new GroupBox();
             scale.Text = "Scale";
             scale.SetBounds(10, 5, 280, 95);

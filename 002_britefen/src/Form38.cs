@@ -13,7 +13,7 @@ namespace britefen
         {
             Label label1 = new Label();
             Button button1 = new Button();
-            Frame("Progress", 460, 110);
+            Frame(this, "Progress", 460, 110);
             StartPosition = FormStartPosition.CenterScreen;
             label1.Text = "Progress:";
             label1.SetBounds(12, 12, 436, 18);

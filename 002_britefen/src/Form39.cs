@@ -21,12 +21,7 @@ namespace britefen
             Label label3 = new Label();
             Label label4 = new Label();
             Button button1 = new Button();
-            Text = "Track width calculator";
-            ClientSize = new Size(420, 220);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
+            Dialog.Frame(this, "Track width calculator", 420, 220);
             label1.Text = "Current (amps):";
             label1.SetBounds(12, 15, 200, 18);
             textBox1.SetBounds(220, 12, 188, 22);

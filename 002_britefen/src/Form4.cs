@@ -10,7 +10,7 @@ namespace britefen
 
         public Form4()
         {
-            Frame("Track layer", 345, 83, taskbar: false);
+            Frame(this, "Track layer", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Layer of the whole track (0-127):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -12,7 +12,7 @@ namespace britefen
 
         public Form44()
         {
-            Frame("Units", 320, 110);
+            Frame(this, "Units", 320, 110);
             radioButton1.Text = "Inches";
             radioButton1.SetBounds(12, 12, 200, 22);
             radioButton2.Text = "Millimetres";

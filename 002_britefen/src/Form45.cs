@@ -12,7 +12,7 @@ namespace britefen
         public Form45()
         {
             Label label1 = new Label();
-            Frame("Tracks out of range", 320, 110);
+            Frame(this, "Tracks out of range", 320, 110);
             label1.Text = "Highest layer allowed:";
             label1.SetBounds(12, 15, 190, 18);
             textBox1.SetBounds(208, 12, 100, 22);

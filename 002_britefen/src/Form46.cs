@@ -14,12 +14,7 @@ namespace britefen
             Label label1 = new Label();
             Button button1 = new Button();
             Button button2 = new Button();
-            Text = "Printer resolution";
-            ClientSize = new Size(420, 110);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
+            Dialog.Frame(this, "Printer resolution", 420, 110);
             label1.Text = "Resolution:";
             label1.SetBounds(12, 15, 90, 18);
             comboBox1.SetBounds(108, 12, 300, 22);

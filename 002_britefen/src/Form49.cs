@@ -14,7 +14,7 @@ namespace britefen
         public Form49()
         {
             Label label1 = new Label();
-            Frame("Via hole too small", 320, 140);
+            Frame(this, "Via hole too small", 320, 140);
             StartPosition = FormStartPosition.Manual;
             label1.Text = "Via hole size (thou):";
             label1.SetBounds(12, 15, 190, 18);

@@ -10,7 +10,7 @@ namespace britefen
 
         public Form5()
         {
-            Frame("Segment layer", 345, 83, taskbar: false);
+            Frame(this, "Segment layer", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Layer of this segment (0-127):";
             caption1.SetBounds(10, 15, 240, 20);

@@ -12,7 +12,7 @@ namespace britefen
         public Form50()
         {
             Label label1 = new Label();
-            Frame("Find net name", 320, 110);
+            Frame(this, "Find net name", 320, 110);
             label1.Text = "Net name:";
             label1.SetBounds(12, 15, 90, 18);
             textBox1.SetBounds(108, 12, 200, 22);

@@ -14,12 +14,7 @@ namespace britefen
             Label label1 = new Label();
             Button button1 = new Button();
             Button button2 = new Button();
-            Text = "Load previous file";
-            ClientSize = new Size(560, 340);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
+            Dialog.Frame(this, "Load previous file", 560, 340);
             label1.Text = "Recent files:";
             label1.SetBounds(12, 12, 536, 18);
             listBox1.SetBounds(12, 32, 536, 260);

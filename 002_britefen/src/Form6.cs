@@ -10,7 +10,7 @@ namespace britefen
 
         public Form6()
         {
-            Frame("Add copper pour", 345, 83, taskbar: false);
+            Frame(this, "Add copper pour", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Copper pour layer (1-127):";
             caption1.SetBounds(10, 15, 240, 20);

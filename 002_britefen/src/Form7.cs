@@ -9,7 +9,7 @@ namespace britefen
 
         public Form7()
         {
-            Frame("Clear PCB", 300, 100, taskbar: false);
+            Frame(this, "Clear PCB", 300, 100, taskbar: false);
             Label message = new Label();
             message.Text = "This clears the current PCB.\nContinue?";
             message.SetBounds(10, 12, 280, 40);

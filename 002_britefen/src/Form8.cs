@@ -11,7 +11,7 @@ namespace britefen
 
         public Form8()
         {
-            Frame("Locate symbol", 260, 250, taskbar: false);
+            Frame(this, "Locate symbol", 260, 250, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Reference type:";
             caption1.SetBounds(10, 12, 130, 20);

@@ -10,7 +10,7 @@ namespace britefen
 
         public Form9()
         {
-            Frame("Track width", 345, 83, taskbar: false);
+            Frame(this, "Track width", 345, 83, taskbar: false);
             Label caption1 = new Label();
             caption1.Text = "Width of the whole track (1-2000 thou):";
             caption1.SetBounds(10, 15, 240, 20);
