@@ -14,7 +14,7 @@ namespace schsymb52
         public Form10()
         {
             Text = "Pin attributes";
-            Frame(420, 170);
+            Frame(this, 420, 170);
             Control[] fields = { textBox1, textBox2, comboBox1, comboBox2 };
             string[] labels = { "Pin number (1-32767):", "Pin name:", "Angle (degrees):", "Size (0-3):" };
             for (int i = 0; i < fields.Length; i++)

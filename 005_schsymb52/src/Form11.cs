@@ -11,7 +11,7 @@ namespace schsymb52
         public Form11()
         {
             Text = "All pin size";
-            Frame(420, 90);
+            Frame(this, 420, 90);
             Controls.Add(new Label { Text = "Size of all pins (0-3):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 40, 20);
             Controls.Add(textBox1);

@@ -11,7 +11,7 @@ namespace schsymb52
         public Form12()
         {
             Text = "Reference type";
-            Frame(340, 330);
+            Frame(this, 340, 330);
             Controls.Add(new Label { Text = "Reference type of the current reference:", Location = new Point(10, 10), AutoSize = true });
             listBox1.SetBounds(10, 30, 320, 255);
             Controls.Add(listBox1);

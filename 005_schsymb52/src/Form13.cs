@@ -36,7 +36,7 @@ namespace schsymb52
         public Form13()
         {
             Text = "Reference names";
-            Frame(420, 445);
+            Frame(this, 420, 445);
             TextBox[] fields = { textBox1, textBox2, textBox3, textBox4, textBox5, textBox6, textBox7, textBox8, textBox9,
                 textBox10, textBox11, textBox12, textBox13, textBox14, textBox15, textBox16, textBox17, textBox18,
                 textBox19, textBox20, textBox21, textBox22, textBox23, textBox24, textBox25, textBox26 };

@@ -17,7 +17,7 @@ namespace schsymb52
         public Form14()
         {
             Text = "Grid";
-            Frame(260, 290);
+            Frame(this, 260, 290);
             Controls.Add(new Label { Text = "Snap to:", Location = new Point(10, 10), AutoSize = true });
             RadioButton[] buttons = { radioButton1, radioButton2, radioButton3, radioButton4, radioButton5, radioButton6, radioButton7 };
             for (int i = 0; i < buttons.Length; i++)

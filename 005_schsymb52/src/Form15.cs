@@ -13,10 +13,7 @@ namespace schsymb52
         public Form15()
         {
             Text = "DIL package";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 330);
+            Dialog.Frame(this, 420, 330);
             Controls.Add(new Label { Text = "Pins on each side (1-100):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 60, 20);
             Controls.Add(textBox1);

@@ -13,7 +13,7 @@ namespace schsymb52
         public Form16()
         {
             Text = "SIL package";
-            Frame(420, 330);
+            Frame(this, 420, 330);
             Controls.Add(new Label { Text = "Number of pins (1-100):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 60, 20);
             Controls.Add(textBox1);

@@ -14,10 +14,7 @@ namespace schsymb52
         public Form18()
         {
             Text = "Quad package";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 330);
+            Dialog.Frame(this, 420, 330);
             Controls.Add(new Label { Text = "Pins on each side (1-100):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 60, 20);
             Controls.Add(textBox1);
@@ -27,14 +24,7 @@ namespace schsymb52
             Controls.Add(new Label { Text = "Reference type:", Location = new Point(10, 75), AutoSize = true });
             listBox1.SetBounds(200, 75, 210, 210);
             Controls.Add(listBox1);
-            Button ok = new Button { Text = "OK", Location = new Point(250, 295) };
-            Button cancel = new Button { Text = "Cancel", Location = new Point(335, 295) };
-            ok.Click += delegate { dialogresult = 1; Close(); };
-            cancel.Click += delegate { dialogresult = 0; Close(); };
-            Controls.Add(ok);
-            Controls.Add(cancel);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Dialog.Buttons(this, 250, 295, answer => dialogresult = answer);
         }
     }
 }

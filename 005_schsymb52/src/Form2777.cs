@@ -12,10 +12,7 @@ namespace schsymb52
         public Form2777()
         {
             Text = "Make arc from line";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 120);
+            Dialog.Frame(this, 420, 120);
             Controls.Add(new Label { Text = "Start angle (0-360 degrees):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(220, 12, 60, 20);
             Controls.Add(textBox1);

@@ -9,7 +9,7 @@ namespace schsymb52
         public Form4()
         {
             Text = "Definitions";
-            Frame(420, 90);
+            Frame(this, 420, 90);
             Controls.Add(new Label { Text = "The current definition will be lost. Continue ?", Location = new Point(10, 15), AutoSize = true });
             Buttons(250, 55);
         }

@@ -11,10 +11,7 @@ namespace schsymb52
         public Form46()
         {
             Text = "Print";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(420, 90);
+            Dialog.Frame(this, 420, 90);
             Controls.Add(new Label { Text = "Printer resolution:", Location = new Point(10, 15), AutoSize = true });
             comboBox1.SetBounds(150, 12, 260, 20);
             Controls.Add(comboBox1);

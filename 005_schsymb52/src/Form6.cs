@@ -11,7 +11,7 @@ namespace schsymb52
         public Form6()
         {
             Text = "Add to library";
-            Frame(420, 90);
+            Frame(this, 420, 90);
             Controls.Add(new Label { Text = "Definition name:", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 210, 20);
             Controls.Add(textBox1);

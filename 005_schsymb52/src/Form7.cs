@@ -11,7 +11,7 @@ namespace schsymb52
         public Form7()
         {
             Text = "Segment width";
-            Frame(420, 90);
+            Frame(this, 420, 90);
             Controls.Add(new Label { Text = "Width of this segment (1-2000):", Location = new Point(10, 15), AutoSize = true });
             textBox1.SetBounds(200, 12, 80, 20);
             Controls.Add(textBox1);

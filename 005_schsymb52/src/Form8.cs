@@ -14,7 +14,7 @@ namespace schsymb52
         public Form8()
         {
             Text = "Text attributes";
-            Frame(420, 170);
+            Frame(this, 420, 170);
             Control[] fields = { textBox1, comboBox1, textBox2, textBox3 };
             string[] labels = { "Text:", "Angle (degrees):", "Size (8-65535):", "Width (1-2000):" };
             for (int i = 0; i < fields.Length; i++)
