@@ -400,7 +400,7 @@ namespace britefen
                 }
                 try
                 {
-                    image.Save(fname, ImageFormat.Jpeg);
+                    using (FileStream fs = new FileStream(fname, FileMode.Create)) image.Save(fs, ImageFormat.Jpeg);
                 }
                 catch (Exception ex)
                 {

@@ -135,6 +135,7 @@ namespace britefen
             zz1 = new ToolStripStatusLabel(); zz2 = new ToolStripStatusLabel();
             tbar3 = ms1; // the netlist list hangs under the menu
             tbar2 = new ListBox();
+            tbar2.BackColor = SystemColors.Window; tbar2.ForeColor = SystemColors.WindowText; // Mono: else the form's black
             tbar2.Top = tbar3.Bottom; tbar2.Width = 100; tbar2.Height = 0;
             this.Controls.Add(tbar2);
             this.Controls.Add(ms1);
@@ -147,6 +148,16 @@ namespace britefen
             this.Resize += resize;
             this.KeyDown += keydown2;
             this.FormClosing += OnFormClosing;
+            // Under Mono a dialog closed from the keyboard hands the keys to no one: Form1 takes them back when it is the
+            // top form again, and at a click
+            this.MouseDown += (s, e) => Focus();
+            int forms = 1;
+            Application.Idle += (s, e) =>
+            {
+                FormCollection open = Application.OpenForms;
+                if (open.Count > 0 && open.Count < forms && open[open.Count - 1] == this) Focus();
+                forms = open.Count;
+            };
             this.AllowDrop = true;
             this.DragOver += ListDragTarget_DragOver;
             this.DragDrop += ListDragTarget_DragDrop;

@@ -769,7 +769,7 @@ private void OnFormClosing (object sender, System.ComponentModel.CancelEventArgs
 	        /* write to file. */
 	        try
 	        {
-	            Bitmap1.Save(showname, ImageFormat.Jpeg);
+	            using (System.IO.FileStream fs = new System.IO.FileStream(showname, System.IO.FileMode.Create)) Bitmap1.Save(fs, ImageFormat.Jpeg);
 	        }
 	        catch (Exception ex)
 	        {

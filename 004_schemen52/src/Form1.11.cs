@@ -722,7 +722,7 @@ namespace schemen52
                 }
                 try
                 {
-                    bitmap.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    using (FileStream fs = new FileStream(saveFileDialog1.FileName, FileMode.Create)) bitmap.Save(fs, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
                 catch (Exception er)
                 {

@@ -80,6 +80,7 @@ namespace schemen52
             tbar3 = new Control();
             tbar3.Height = ms1.PreferredSize.Height;
             tbar2 = new ListBox();
+            tbar2.BackColor = SystemColors.Window; tbar2.ForeColor = SystemColors.WindowText; // Mono: else the form's black
             tbar2.Top = tbar3.Bottom;
             Controls.Add(tbar2);
 
@@ -90,6 +91,16 @@ namespace schemen52
             Resize += resize;
             KeyDown += keydown2;
             FormClosing += OnFormClosing;
+            // Under Mono a dialog closed from the keyboard hands the keys to no one: Form1 takes them back when it is the
+            // top form again, and at a click
+            MouseDown += (s, e) => Focus();
+            int forms = 1;
+            Application.Idle += (s, e) =>
+            {
+                FormCollection open = Application.OpenForms;
+                if (open.Count > 0 && open.Count < forms && open[open.Count - 1] == this) Focus();
+                forms = open.Count;
+            };
             AllowDrop = true;
             DragOver += ListDragTarget_DragOver;
             DragDrop += ListDragTarget_DragDrop;

@@ -54,7 +54,7 @@ namespace schsymb52
 
             tempstring2 = frm18.textBox2.Text;
             schemnamebuff = tempstring2;
-            dialogselection = frm18.listBox1.SelectedIndex;
+            int dialogselection = frm18.listBox1.SelectedIndex;
             reftype = dialogselection;
             refdata[1] = 32100;
             refdata[2] = 32100;

@@ -1075,7 +1075,7 @@ continue;}
 	}
 
 	try{
-	bmpScreenshot.Save(screen_capture_filename,System.Drawing.Imaging.ImageFormat.Jpeg);
+	using(FileStream fs=new FileStream(screen_capture_filename,FileMode.Create)) bmpScreenshot.Save(fs,System.Drawing.Imaging.ImageFormat.Jpeg);
 	}
 	catch(Exception save_screen_capture_error){
 		   	MessageBox.Show("Save error. " +

@@ -574,7 +574,7 @@ namespace schsymb52
                 goto L01;
             }
 
-            dialogselection = form16.listBox1.SelectedIndex;
+            int dialogselection = form16.listBox1.SelectedIndex;
 
             reftype = dialogselection;
             maxnamelen = 0;
@@ -801,7 +801,7 @@ namespace schsymb52
                 goto L01;
             }
 
-            dialogselection = form15.listBox1.SelectedIndex;
+            int dialogselection = form15.listBox1.SelectedIndex;
 
             reftype = dialogselection;
             j = 1;

@@ -461,7 +461,7 @@ namespace schsymb52
                 return;
             }
             
-            
+            copymaintozero();
             
             int k1;
             k1=1;

@@ -498,9 +498,12 @@ public class BoardJobTests
             Harness.Answer<Form>(m => { size = Said(m); Harness.Press(m, "OK"); }, m => m.GetType().Name == "MessageBoxForm");
             Menu(f, "pcbsizeclick");
             Assert.StartsWith("Width inches = ", size);
-            Harness.Answer<Form>(m => { status = Said(m); Harness.Press(m, "OK"); }, m => m.GetType().Name == "MessageBoxForm");
+            f.Focus();                      // Form1 has the keys, as after a click
+            Harness.Answer<Form>(m => { Application.RaiseIdle(EventArgs.Empty); status = Said(m); Harness.Press(m, "OK"); }, m => m.GetType().Name == "MessageBoxForm");
             Menu(f, "statusclick");
             Assert.False(string.IsNullOrEmpty(status));
+            Application.RaiseIdle(EventArgs.Empty);     // the main loop's next idle
+            Assert.True(f.ContainsFocus);   // the keys are Form1's again once the message box has gone
         }
         finally { f.Dispose(); }
     }
@@ -520,7 +523,7 @@ public class BoardJobTests
             Hold(Keys.Control, false);
             Assert.Equal(2, TrackCount(f));
             string jpg = Drive(f) + "pcbcad52/board.jpg";
-            Harness.AnswerFile(jpg);
+            Harness.AnswerFile("board.jpg");   // a bare name, as a user types it
             Menu(f, "screencapture");
             using (Image image = Image.FromFile(jpg))
                 Assert.Equal(f.Width, image.Width);

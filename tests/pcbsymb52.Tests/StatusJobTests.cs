@@ -32,11 +32,20 @@ public class StatusJobTests
             JobSteps.Sil(form, 3, "SIL3");                        // 3 pads and pins, an outline of 5 segments
             int[] condata = Harness.Get<int[]>(form, "condata"), padata = Harness.Get<int[]>(form, "padata");
 
-            var status = JobSteps.Boxes("OK");
+            form.Focus();                   // Form1 has the keys, as after a click
+            string status = null;
+            Harness.Answer<Form>(f =>
+            {
+                Application.RaiseIdle(EventArgs.Empty);     // the main loop idles while the box is read
+                status = Harness.Get<string>(f, "msgbox_text");
+                Harness.Press(f, "OK");
+            }, f => f.GetType().Name == "MessageBoxForm");
             JobSteps.Menu(form, "Main Menu", "Status");
-            Assert.Contains("Track segments used = 0%  (5)", status[0]);
-            Assert.Contains("Pads used = 0%  (3)", status[0]);
-            Assert.Contains("Pins used = 0%  (3)", status[0]);
+            Assert.Contains("Track segments used = 0%  (5)", status);
+            Assert.Contains("Pads used = 0%  (3)", status);
+            Assert.Contains("Pins used = 0%  (3)", status);
+            Application.RaiseIdle(EventArgs.Empty);     // the main loop's next idle
+            Assert.True(form.Focused);      // the keys are Form1's again once the message box has gone
 
             // pin 1 off the 100 grid; realign (menu) brings it back and moves the rest with it
             condata[1] += 37; condata[2] += 21;
@@ -58,7 +67,7 @@ public class StatusJobTests
 
             // screen capture to a .jpg
             string jpg = drive + "pcbcad52/cap.jpg";
-            Harness.AnswerFile(jpg);
+            Harness.AnswerFile("cap.jpg");   // a bare name, as a user types it
             JobSteps.Menu(form, "Main Menu", "Screen capture");
             byte[] image = File.ReadAllBytes(jpg);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2));

@@ -22,17 +22,21 @@ public class StatusJobTests
 
             // Status: a MessageBox with the counts
             string status = null;
+            form.Focus();                   // Form1 has the keys, as after a click
             Harness.Answer<Form>(f =>
             {
+                Application.RaiseIdle(System.EventArgs.Empty);     // the main loop idles while the box is read
                 status = (string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
                 Harness.Press(f, "OK");
             }, f => f.GetType().Name == "MessageBoxForm");
             MenuItem(form, "Main Menu", "Status").PerformClick();
             Assert.Contains("Line segments used = 0%  (2)", status);
             Assert.Contains("Text used = 0%  (1)", status);
+            Application.RaiseIdle(System.EventArgs.Empty);     // the main loop's next idle
+            Assert.True(form.ContainsFocus);        // the keys are Form1's again once the message box has gone
 
             // Capture screen to file: a JPEG where the save dialog says
-            Harness.AnswerFile(drive + "pcbcad52/shot.jpg");
+            Harness.AnswerFile("shot.jpg");   // a bare name, as a user types it
             MenuItem(form, "Main Menu", "Capture screen to file").PerformClick();
             byte[] jpg = File.ReadAllBytes(drive + "pcbcad52/shot.jpg");
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));

@@ -40,7 +40,13 @@ public class BlockmodeJobTests
             Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Right, 1, w, h, 0));
             form.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Rotate anticlockwise").PerformClick();
             Assert.Equal(anti, line());
-            key(Keys.L);
+
+            // Ctrl+Z gives back the drawing as it was before that turn, and leaves blockmode: F9 and the corners again
+            StatusUndoCaptureJobTests.CtrlKey(form, Keys.Z);
+            Assert.Equal(drawn, line());
+            key(Keys.F9);
+            Dialogs.Click(form, w - 200, h - 150);
+            Dialogs.Click(form, w + 200, h + 150);
 
             // O and a click set the origin; R and a click repeat the block there (a second line, 100 units right)
             key(Keys.O);

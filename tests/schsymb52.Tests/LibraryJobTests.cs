@@ -114,7 +114,10 @@ public class LibraryJobTests
             Assert.Contains("a.slb", found);
             Assert.Contains("b.slb", found);
 
-            // Scan library a.slb: Form4 (the drawing is lost), then Form22 next, next (at the end), previous, exit
+            // the SIL wizard with reference type U (index 5), then Scan library a.slb: Form4 (the drawing is lost), then Form22
+            // on the first definition, next, next (at the end), previous, exit
+            Harness.Answer<schsymb52.Form16>(d => { WizardJobTests.Names("A", "B"); d.textBox1.Text = "2"; d.textBox2.Text = "U2"; d.listBox1.SelectedIndex = 5; Harness.Press(d, "OK"); });
+            Harness.Call(form, "silpackageclick", form, EventArgs.Empty);
             var shown = new System.Collections.Generic.List<string>();
             Action<schsymb52.Form22, RadioButton, Action> pick = (d, r, then) =>
             {

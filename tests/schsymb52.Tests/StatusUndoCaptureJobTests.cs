@@ -9,7 +9,7 @@ using Xunit;
 public class StatusUndoCaptureJobTests
 {
     // Ctrl held as the keyboard state Mono's X11 driver keeps (keydown2 reads Control.ModifierKeys), then the key
-    static void CtrlKey(Form form, Keys key)
+    internal static void CtrlKey(Form form, Keys key)
     {
         Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
         object keyboard = x11.GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -34,11 +34,14 @@ public class StatusUndoCaptureJobTests
             int[] track = Harness.Get<int[]>(form, "trackdata"), pins = Harness.Get<int[]>(form, "condata");
 
             string status = null;
-            Dialogs.AnswerMessage("OK", null, m => status = m);
+            form.Focus();                   // Form1 has the keys, as after a click
+            Dialogs.AnswerMessage("OK", () => Application.RaiseIdle(EventArgs.Empty), m => status = m);  // idle while it is read
             Harness.Call(form, "statusclick", form, EventArgs.Empty);
             Assert.Contains("Line segments used = 0%  (1)", status);
             Assert.Contains("Pins used = 0%  (1)", status);
             Assert.Contains("References used = 0%  (1)", status);
+            Application.RaiseIdle(EventArgs.Empty);     // the main loop's next idle
+            Assert.True(form.Focused);      // the keys are Form1's again once the message box has gone
 
             int x = track[1], px = pins[1], py = pins[2];
             Assert.NotEqual(0, px % 100);
@@ -67,7 +70,7 @@ public class StatusUndoCaptureJobTests
         try
         {
             Dialogs.Draw(form);
-            Dialogs.AnswerFile(jpg, "Save");
+            Dialogs.AnswerFile("cap.jpg", "Save");   // a bare name, as a user types it
             Harness.Call(form, "screencapture", form, EventArgs.Empty);
             byte[] image = File.ReadAllBytes(jpg);
             Assert.Equal(new byte[] { 0xff, 0xd8 }, image.Take(2));      // a JPEG

@@ -18,7 +18,7 @@ public class WizardJobTests
     }
 
     // answers Form17 for each pin in turn with its name
-    static void Names(params string[] names)
+    internal static void Names(params string[] names)
     {
         if (names.Length > 0)
             Harness.Answer<schsymb52.Form17>(d => { Names(names.Skip(1).ToArray()); d.textBox2.Text = names[0]; Harness.Press(d, "OK"); });
