@@ -178,6 +178,7 @@ public class EditJobTests : IDisposable
         Key(Keys.F4);
         Click(31800, 32000);
         Assert.Equal(40, Int("mode"));
+        Assert.Equal(new[] { 31800, 32000, 128, 40, 75, 75 }, p.Skip(1).Take(6));     // layer All, the SIL wizard's pad and hole
         PadAttributes(1, 60, 80, 30, true);
         Key(Keys.A);
         Assert.Equal(new[] { 31800, 32000, 1 | 4096, 30, 60, 80, 65535 }, p.Skip(1).Take(7));
@@ -275,7 +276,7 @@ public class EditJobTests : IDisposable
         Key(Keys.F8);
         Click(31800, 32000);
         Assert.Equal(4, Int("mode"));
-        Assert.Equal(new[] { 31800, 32000, 0, 1, 31700, 31970, 1, 0, 31900, 32000 }, c.Skip(1).Take(10));
+        Assert.Equal(new[] { 31800, 32000, 128, 1, 31700, 31970, 1, 0, 31900, 32000 }, c.Skip(1).Take(10));   // layer All
         Key(Keys.F8);
         Click(31800, 32400);
         int second = Pins()[1];
@@ -325,7 +326,7 @@ public class EditJobTests : IDisposable
         Assert.Equal(new[] { 32300, 32100 }, c.Skip(Int("conmaxadd")).Take(2));
         Ok<Form15>(d => { d.textBox1.Text = "75"; d.textBox2.Text = "1"; });
         Menu("Pins", "Autopin");
-        Assert.Equal(new[] { 32300, 32100, 0, 1, 32225, 32100, 1, 0, 32300, 32100, 255, 65535 }, c.Skip(1).Take(12));
+        Assert.Equal(new[] { 32300, 32100, 128, 1, 32225, 32100, 1, 0, 32300, 32100, 255, 65535 }, c.Skip(1).Take(12));
 
         Key(Keys.F7);
         Click(32300, 32100);
@@ -339,8 +340,10 @@ public class EditJobTests : IDisposable
         Menu("Main Menu", "Edit reference");
         Assert.Equal(6, Int("mode"));
         Assert.Equal(1, Int("hatchref"));
-        Ok<Form28>(d => { d.listBox1.SelectedIndex = 2; d.textBox1.Text = "60"; d.textBox2.Text = "6"; });
+        string size = null;
+        Ok<Form28>(d => { size = d.textBox1.Text + " " + d.textBox2.Text; d.listBox1.SelectedIndex = 2; d.textBox1.Text = "60"; d.textBox2.Text = "6"; });
         Key(Keys.A);
+        Assert.Equal("25 1", size);
         Assert.Equal(new[] { 2, 60, 6 }, new[] { Int("reftype"), Int("globalrefsize"), Int("globalrefwidth") });
         Key(Keys.M);
         Click(32500, 32300);
