@@ -126,6 +126,11 @@ public class BoardJobTests
             f.Refresh(); Harness.Pump();
             ListBox list = Harness.Get<ListBox>(f, "tbar2");
             Assert.Equal("SIL8", list.Items[0]);
+            using (Bitmap shot = new Bitmap(list.Width, list.Height))
+            {
+                list.DrawToBitmap(shot, list.ClientRectangle);
+                Assert.True(shot.GetPixel(list.Width - 5, list.Height - 5).GetBrightness() > 0.5f);   // the names on a light ground
+            }
             Rectangle item = list.GetItemRectangle(0);
             Harness.Call(f, "ListDragSource_MouseDown", list, new MouseEventArgs(MouseButtons.Left, 1, item.X + 5, item.Y + 5, 0));
             var drop = new DragEventArgs(new DataObject("SIL8"), 1, f.Left + f.Width / 2 + 300, f.Top + f.Height / 2, DragDropEffects.All, DragDropEffects.Copy);

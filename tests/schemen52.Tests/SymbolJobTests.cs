@@ -32,6 +32,11 @@ public class SymbolJobTests
             Harness.Pump();
             ListBox tbar2 = Harness.Get<ListBox>(form, "tbar2");
             Assert.Equal("R2PIN", tbar2.Items[0]);
+            using (var shot = new System.Drawing.Bitmap(tbar2.Width, tbar2.Height))
+            {
+                tbar2.DrawToBitmap(shot, tbar2.ClientRectangle);
+                Assert.True(shot.GetPixel(tbar2.Width - 5, tbar2.Height - 5).GetBrightness() > 0.5f);   // the names on a light ground
+            }
             Harness.Call(form, "ListDragSource_MouseDown", tbar2, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
             var drag = new DragEventArgs(new DataObject("R2PIN"), 1, form.Left + SchematicJobSetup.ScreenX(form, 31500),
                 form.Top + Harness.Get<MenuStrip>(form, "ms1").Height + SchematicJobSetup.ScreenY(form, 30000),
