@@ -94,16 +94,7 @@ namespace pcbsymb52
             this.MouseWheel += MouseWheel2;
             this.Resize += resize;
             this.Closing += OnFormClosing;
-            // Under Mono a dialog closed from the keyboard hands the keys to no one: Form1 takes them back when it is the
-            // top form again, and at a click
-            this.MouseDown += (s, e) => Focus();
-            int forms = 1;
-            Application.Idle += (s, e) =>
-            {
-                FormCollection open = Application.OpenForms;
-                if (open.Count > 0 && open.Count < forms && open[open.Count - 1] == this) Focus();
-                forms = open.Count;
-            };
+            KeysBack.Keep(this);     // the keys come back after a dialog closed from the keyboard
         }
     }
 }

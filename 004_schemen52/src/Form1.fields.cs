@@ -91,16 +91,7 @@ namespace schemen52
             Resize += resize;
             KeyDown += keydown2;
             FormClosing += OnFormClosing;
-            // Under Mono a dialog closed from the keyboard hands the keys to no one: Form1 takes them back when it is the
-            // top form again, and at a click
-            MouseDown += (s, e) => Focus();
-            int forms = 1;
-            Application.Idle += (s, e) =>
-            {
-                FormCollection open = Application.OpenForms;
-                if (open.Count > 0 && open.Count < forms && open[open.Count - 1] == this) Focus();
-                forms = open.Count;
-            };
+            KeysBack.Keep(this);     // the keys come back after a dialog closed from the keyboard
             AllowDrop = true;
             DragOver += ListDragTarget_DragOver;
             DragDrop += ListDragTarget_DragDrop;
