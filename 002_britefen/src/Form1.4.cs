@@ -87,6 +87,7 @@ namespace britefen
             box(e);
 			if(gridonq!=0) grid(e);
 			
+			foreach(ToolStripMenuItem open in ms1.Items) if(open.DropDown.Visible) goto menubuilt; // an open menu keeps its items till the next paint
 			while(ms1.Items.Count>1)
 			{
 				ms1.Items.RemoveAt(0);
@@ -296,7 +297,7 @@ namespace britefen
 
 			ToolStripMenuItem mm=new ToolStripMenuItem(" ");
 			ms1.Items.Add(mm);
-			
+			menubuilt:
 			treeview(e);
 
 			if(mode==3 || mode==2)

@@ -532,6 +532,13 @@ public class BoardJobTests
             Menu(f, "screencapture");
             using (Image image = Image.FromFile(jpg))
                 Assert.Equal(f.Width, image.Width);
+            // a menu opened after it, and the pointer's move over the window repaints it: the menu stays open
+            ToolStripMenuItem filing = Harness.Get<MenuStrip>(f, "ms1").Items.OfType<ToolStripMenuItem>().First();
+            filing.ShowDropDown();
+            Harness.Call(f, "Form_MouseMove", f, new MouseEventArgs(MouseButtons.None, 0, 60, 13, 0));
+            Harness.Call(f, "Form_MouseMove", f, new MouseEventArgs(MouseButtons.None, 0, 60, 13, 0));
+            Harness.Pump();
+            Assert.True(filing.DropDown.Visible && filing.GetCurrentParent() != null);
             Menu(f, "pcbcad52help");
         }
         finally { Hold(Keys.Control, false); f.Dispose(); }
