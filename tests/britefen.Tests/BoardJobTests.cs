@@ -40,8 +40,7 @@ public class BoardJobTests
     static void Click(britefen.Form1 f, int dx = 0, int dy = 0, MouseButtons b = MouseButtons.Left)
     {
         var e = new MouseEventArgs(b, 1, Harness.Get<int>(f, "ClientWidth") / 2 + dx, Harness.Get<int>(f, "ClientHeight") / 2 + dy, 0);
-        Harness.Call(f, "mousemove", e);
-        Harness.Call(f, "Form_MouseDown", f, e);
+        Harness.Click(f, e);
         Harness.Pump();
     }
     // F2 and two clicks: a new track from (x1,y1) to (x2,y2), screen offsets from the middle of the view; Esc ends it.

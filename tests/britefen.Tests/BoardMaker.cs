@@ -69,7 +69,7 @@ static class BoardMaker
     {
         if (key != Keys.None) Harness.Call(c, "keydown2", c, new KeyEventArgs(key));
         for (int i = 0; i < xy.Length; i += 2)
-            Harness.Call(c, "Form_MouseDown", c, new MouseEventArgs(MouseButtons.Left, 1, Harness.Get<int>(c, "ClientWidth") / 2 + xy[i] - Harness.Get<int>(c, "middlex"),
+            Harness.Click(c, new MouseEventArgs(MouseButtons.Left, 1, Harness.Get<int>(c, "ClientWidth") / 2 + xy[i] - Harness.Get<int>(c, "middlex"),
                 Harness.Get<int>(c, "ClientHeight") / 2 + xy[i + 1] - Harness.Get<int>(c, "middley"), 0));
     }
 
@@ -77,7 +77,7 @@ static class BoardMaker
     public static void Click(Form form, int x, int y)
     {
         Harness.Set(form, "zoom", 3);
-        Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, Harness.Get<int>(form, "ClientWidth") / 2 + x - Harness.Get<int>(form, "middlex"),
+        Harness.Click(form, new MouseEventArgs(MouseButtons.Left, 1, Harness.Get<int>(form, "ClientWidth") / 2 + x - Harness.Get<int>(form, "middlex"),
             Harness.Get<int>(form, "ClientHeight") / 2 + y - Harness.Get<int>(form, "middley"), 0));
     }
 

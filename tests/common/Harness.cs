@@ -64,6 +64,16 @@ public static class Harness
         throw new MissingMethodException(o.GetType().Name, name);
     }
 
+    // A click as a hand gives it: the mouse moves to the point first (the programs act on every second move, and keys
+    // such as B read the point of the last one), then the button goes down there.
+    public static void Click(Form form, MouseEventArgs e)
+    {
+        MouseEventArgs move = new MouseEventArgs(MouseButtons.None, 0, e.X, e.Y, 0);
+        Call(form, "Form_MouseMove", form, move);
+        Call(form, "Form_MouseMove", form, move);
+        Call(form, "Form_MouseDown", form, e);
+    }
+
     // Answers the next dialog of type TForm (that matches, if given) once it shows: fill sets its controls and presses its button.
     public static void Answer<TForm>(Action<TForm> fill, Func<TForm, bool> matches = null) where TForm : Form
     {

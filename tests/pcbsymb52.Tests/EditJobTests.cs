@@ -34,8 +34,7 @@ public class EditJobTests : IDisposable
     void Click(int x, int y, MouseButtons button = MouseButtons.Left)
     {
         MouseEventArgs e = At(x, y, button);
-        Harness.Call(form, "mousemove", e);
-        Harness.Call(form, "Form_MouseDown", form, e);
+        Harness.Click(form, e);
     }
 
     void Key(Keys key) => Harness.Call(form, "keydown2", form, new KeyEventArgs(key));

@@ -68,7 +68,7 @@ static class JobSteps
     // a left click at a point in mils (at zoom 3 one pixel is about one mil)
     public static void Click(Form1 form, int x, int y)
     {
-        Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1,
+        Harness.Click(form, new MouseEventArgs(MouseButtons.Left, 1,
             form.Width / 2 + x - Harness.Get<int>(form, "middlex"), form.Height / 2 + y - Harness.Get<int>(form, "middley"), 0));
     }
 

@@ -57,7 +57,7 @@ public class StatusJobTests
             Assert.Equal(off, new[] { condata[1], condata[2], padata[1], padata[2] });
 
             // the context menu (right button) "Re-align definition", undone and redone
-            Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Right, 1, form.Width / 2, form.Height / 2, 0));
+            Harness.Click(form, new MouseEventArgs(MouseButtons.Right, 1, form.Width / 2, form.Height / 2, 0));
             form.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Re-align definition").PerformClick();
             Assert.Equal(on, new[] { condata[1], condata[2], padata[1], padata[2] });
             CtrlKey(form, Keys.Z);

@@ -49,7 +49,7 @@ static class SchematicJobSetup
     // A left click (or another button) at a point of the drawing given in 1/1000 inch.
     public static void Click(schemen52.Form1 form, int x, int y, MouseButtons button = MouseButtons.Left)
     {
-        Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(button, 1, ScreenX(form, x), ScreenY(form, y), 0));
+        Harness.Click(form, new MouseEventArgs(button, 1, ScreenX(form, x), ScreenY(form, y), 0));
         Harness.Pump();
     }
 

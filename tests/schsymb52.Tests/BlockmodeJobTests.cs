@@ -37,7 +37,7 @@ public class BlockmodeJobTests
             Assert.Equal(new[] { ox + drawn[1] - oy, oy - drawn[0] + ox }, anti.Take(2));
             key(Keys.L);
             Assert.Equal(drawn, line());
-            Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Right, 1, w, h, 0));
+            Harness.Click(form, new MouseEventArgs(MouseButtons.Right, 1, w, h, 0));
             form.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Rotate anticlockwise").PerformClick();
             Assert.Equal(anti, line());
 

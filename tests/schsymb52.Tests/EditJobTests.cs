@@ -39,7 +39,7 @@ public class EditJobTests : IDisposable
 
     void Click(int x, int y, MouseButtons button = MouseButtons.Left)
     {
-        Harness.Call(form, "Form_MouseDown", form, At(x, y, button));
+        Harness.Click(form, At(x, y, button));
         Harness.Pump();
     }
 

@@ -22,8 +22,8 @@ public class Form1Tests
             // F2, then two clicks: a new line from the first point to the second
             int w = form.Width, h = form.Height;
             Harness.Call(form, "keydown2", form, new KeyEventArgs(Keys.F2));
-            Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, w / 2 - 100, h / 2, 0));
-            Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, w / 2 + 100, h / 2, 0));
+            Harness.Click(form, new MouseEventArgs(MouseButtons.Left, 1, w / 2 - 100, h / 2, 0));
+            Harness.Click(form, new MouseEventArgs(MouseButtons.Left, 1, w / 2 + 100, h / 2, 0));
             int[] trackdata = Harness.Get<int[]>(form, "trackdata");
             Assert.NotEqual(65535, trackdata[1]);
             Assert.NotEqual(trackdata[1], trackdata[5]);

@@ -231,6 +231,6 @@ public static class Dialogs
 
     public static void Click(Form form, int x, int y)
     {
-        Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        Harness.Click(form, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
     }
 }

@@ -29,7 +29,7 @@ public class StatusUndoCaptureJobTests
             // Options > Grid: no snap, and the view's middle moved (middle button) off the 100 grid, so the drawing lies off it
             Harness.Answer<schsymb52.Form14>(d => { d.radioButton1.Checked = true; Harness.Press(d, "OK"); });
             Harness.Call(form, "grid1click", form, EventArgs.Empty);
-            Harness.Call(form, "Form_MouseDown", form, new MouseEventArgs(MouseButtons.Middle, 1, form.Width / 2 + 13, form.Height / 2 + 27, 0));
+            Harness.Click(form, new MouseEventArgs(MouseButtons.Middle, 1, form.Width / 2 + 13, form.Height / 2 + 27, 0));
             Dialogs.Draw(form);
             int[] track = Harness.Get<int[]>(form, "trackdata"), pins = Harness.Get<int[]>(form, "condata");
 
