@@ -534,8 +534,7 @@ public class BoardJobTests
             // a menu opened after it, and the pointer's move over the window repaints it: the menu stays open
             ToolStripMenuItem filing = Harness.Get<MenuStrip>(f, "ms1").Items.OfType<ToolStripMenuItem>().First();
             filing.ShowDropDown();
-            Harness.Call(f, "Form_MouseMove", f, new MouseEventArgs(MouseButtons.None, 0, 60, 13, 0));
-            Harness.Call(f, "Form_MouseMove", f, new MouseEventArgs(MouseButtons.None, 0, 60, 13, 0));
+            Harness.Move(f, 60, 13);
             Harness.Pump();
             Assert.True(filing.DropDown.Visible && filing.GetCurrentParent() != null);
             Menu(f, "pcbcad52help");

@@ -64,13 +64,19 @@ public static class Harness
         throw new MissingMethodException(o.GetType().Name, name);
     }
 
-    // A click as a hand gives it: the mouse moves to the point first (the programs act on every second move, and keys
-    // such as B read the point of the last one), then the button goes down there.
+    // The mouse moves to a window point: the programs act on every second move, so two of them.
+    public static void Move(Form form, int x, int y)
+    {
+        MouseEventArgs move = new MouseEventArgs(MouseButtons.None, 0, x, y, 0);
+        Call(form, "Form_MouseMove", form, move);
+        Call(form, "Form_MouseMove", form, move);
+    }
+
+    // A click as a hand gives it: the mouse moves to the point first (keys such as B read the point of the last move),
+    // then the button goes down there.
     public static void Click(Form form, MouseEventArgs e)
     {
-        MouseEventArgs move = new MouseEventArgs(MouseButtons.None, 0, e.X, e.Y, 0);
-        Call(form, "Form_MouseMove", form, move);
-        Call(form, "Form_MouseMove", form, move);
+        Move(form, e.X, e.Y);
         Call(form, "Form_MouseDown", form, e);
     }
 

@@ -11,8 +11,7 @@ public class ViewJobTests
     // The title the mouse-move handler writes with the cursor at (x, y); it acts on every second move.
     static string TitleAt(schemen52.Form1 form, int x, int y)
     {
-        for (int i = 0; i < 2; i++)
-            Harness.Call(form, "Form_MouseMove", form, new MouseEventArgs(MouseButtons.None, 0, ScreenX(form, x), ScreenY(form, y), 0));
+        Harness.Move(form, ScreenX(form, x), ScreenY(form, y));
         return form.Text;
     }
 

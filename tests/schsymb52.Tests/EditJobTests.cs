@@ -43,11 +43,10 @@ public class EditJobTests : IDisposable
         Harness.Pump();
     }
 
-    // MouseMove runs every second event
     void Move(int x, int y)
     {
-        Harness.Call(form, "Form_MouseMove", form, At(x, y));
-        Harness.Call(form, "Form_MouseMove", form, At(x, y));
+        MouseEventArgs at = At(x, y);
+        Harness.Move(form, at.X, at.Y);
     }
 
     void Menu(string menu, string item)
