@@ -43,7 +43,7 @@ namespace get50
 				                   break;
 				                if(File.Exists( filename ) == false)
 				                   { System.Windows.Forms.MessageBox.Show( "File does not exist " + filename );
-					                     System.Windows.Forms.Application.Exit(); }
+					                     System.Windows.Application.Current.Shutdown(); return; }
 				                textBox1.Text = "Loading " + filename;
 				                System.Windows.Forms.Application.DoEvents();
 				                FileStream		fs1			= new FileStream( filename, FileMode.Open );
@@ -54,7 +54,7 @@ namespace get50
 					                     reader	= new BinaryReader( fs1 ); }
 				                catch(Exception x1)
 				                   { System.Windows.Forms.MessageBox.Show( "Error opening file /n" + Convert.ToString( x1 ) );
-					                     System.Windows.Forms.Application.Exit(); }
+					                     System.Windows.Application.Current.Shutdown(); return; }
 				                long		length		= fs1.Length;
 				                int			buflen		= 0;
 				                for(loop = 1; loop <= length; loop++)
@@ -67,8 +67,8 @@ namespace get50
 				                try
 				                   { File.Delete( filename1 ); }
 				                catch
-				                   { System.Windows.Forms.MessageBox.Show( "Cant delete ", filename1 );
-					                     System.Windows.Forms.Application.Exit(); }
+				                   { System.Windows.Forms.MessageBox.Show( "Cant delete " + filename1 );
+					                     System.Windows.Application.Current.Shutdown(); return; }
 				                textBox1.Text = "Saving " + filename1;
 				                System.Windows.Forms.Application.DoEvents();
 				                FileStream		fs2			= new FileStream( filename1, FileMode.Create, FileAccess.Write );
@@ -79,8 +79,8 @@ namespace get50
 					                     try
 					                        { fs2.WriteByte( buffer[buflen] ); }
 					                     catch
-					                        { System.Windows.Forms.MessageBox.Show( "Cant write to ", filename1 );
-						                          System.Windows.Forms.Application.Exit(); }
+					                        { System.Windows.Forms.MessageBox.Show( "Cant write to " + filename1 );
+						                          System.Windows.Application.Current.Shutdown(); return; }
 					                     buflen++; }
 				                fs2.Close();
 
