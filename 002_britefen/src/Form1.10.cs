@@ -398,7 +398,7 @@ namespace britefen
         void toinches(int ax) {
             inchesstring = Convert.ToString(ax / 1000);
             ax %= 1000;
-            inchesstring += "." + Convert.ToString(ax) + " inches";
+            inchesstring += "." + ax.ToString("D3") + " inches";
         }
 
         int getnetlengths() {
