@@ -531,7 +531,7 @@ namespace britefen
                     ansl = impmetric(x - reloriginx);
 
 
-                    temps_string += "X=" + Convert.ToString(ansl / 1000) + ".";
+                    temps_string += "X=" + ((ansl < 0 && ansl > -1000) ? "-" : "") + Convert.ToString(ansl / 1000) + ".";
 
 
                     ansl = abs(ansl);
@@ -547,7 +547,7 @@ namespace britefen
 
                     ansl = impmetric(y - reloriginy);
 
-                    temps_string += "Y=" + Convert.ToString(ansl / 1000) + ".";
+                    temps_string += "Y=" + ((ansl < 0 && ansl > -1000) ? "-" : "") + Convert.ToString(ansl / 1000) + ".";
 
                     ansl = abs(ansl);
 

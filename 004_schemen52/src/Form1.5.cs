@@ -425,7 +425,7 @@ namespace schemen52
                 if ((xx > LOWERLIMIT) && (xx < UPPERLIMIT) && (yy > LOWERLIMIT) && (yy < UPPERLIMIT))
                 {
                     a = impmetric(xx - reloriginx);
-                    buff = buff + "X=" + Convert.ToString(a/1000) + ".";
+                    buff = buff + "X=" + ((a < 0 && a > -1000) ? "-" : "") + Convert.ToString(a/1000) + ".";
                     a= abs(a);
                     a = a % 1000;
                     if ((a > -1) && (a < 10)) buff+=("00");
@@ -434,7 +434,7 @@ namespace schemen52
                     if (imp_metric == 0) buff += "mm "; else buff += "in ";
            
                     b = impmetric(yy - reloriginy);
-                    buff = buff + "Y=" + Convert.ToString(b / 1000) + "." ;
+                    buff = buff + "Y=" + ((b < 0 && b > -1000) ? "-" : "") + Convert.ToString(b / 1000) + "." ;
                     b = abs(b);
                     b = b % 1000;
                     if ((b > -1) && (b < 10)) buff+=("00");
