@@ -562,8 +562,8 @@ y1=trackdata[ebx+9+1];
 
 milscount=arcenddegrees-arcstartdegrees;
 milscount++;
-if(milscount<0)
-milscount=arcstartdegrees-arcenddegrees;
+if(milscount<=0)
+milscount=milscount+360;
 if(milscount<2) milscount=2;
 
 
@@ -586,7 +586,7 @@ st1=1;
 trackmaxadd=temp1;
 ebx=arcstartdegrees;
 lp1:
-tc1=ebx;
+tc1=ebx%360;
 tc3=cosdx2(tc1);
 tc3=tc3*radius;
 tc3=tc3/255;
