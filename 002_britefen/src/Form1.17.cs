@@ -583,7 +583,7 @@ namespace britefen
 				else if (VOIDFLAGS == 8)
 				{
 					decidex();
-					if (decidesi > decidedi)
+					if (decidesi < decidedi)
 					{
 						continue;
 					}
@@ -808,8 +808,8 @@ namespace britefen
 		}
 		private void decidex()
 		{
-			decidesi = abs(finalx - newpos1x) + (routex - newpos1x);
-			decidedi = abs(finalx - NEWPOS2X) + (routex - NEWPOS2X);
+			decidesi = abs(finalx - newpos1x) + abs(routex - newpos1x);
+			decidedi = abs(finalx - NEWPOS2X) + abs(routex - NEWPOS2X);
 		}
 		private void decidey()
 		{
