@@ -581,6 +581,8 @@ if (mmu(k, 7)!=1)
     void autorouteoptionsclick(object sender,System.EventArgs e)
     {//sb1t
     Form24 form24;
+    var savedlayers=NO_AUTOROUTELAYERS; var savedpasses=AUTOROUTEPASSES;
+    var savedwidth=AUTOROUTEWIDTH; var savedplacewidth=placewidth;
     while(true)
     {
         form24=new Form24();
@@ -600,7 +602,9 @@ if (mmu(k, 7)!=1)
         form24.textBox4.Text=Convert.ToString(placewidth);
         form24.textBox1.Focus();form24.textBox1.Select();
         form24.ShowDialog();
-        if (form24.dr==0) return;
+        if (form24.dr==0)
+        {NO_AUTOROUTELAYERS=savedlayers;AUTOROUTEPASSES=savedpasses;
+         AUTOROUTEWIDTH=savedwidth;placewidth=savedplacewidth;return;}
         if (form24.checkBox1.Checked)
             MINIMISEVIASq=1; else MINIMISEVIASq=0;
         if (form24.checkBox2.Checked)
