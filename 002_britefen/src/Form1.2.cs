@@ -755,7 +755,7 @@ namespace britefen {
 			}
 			if(abs_rel == 0) {
 				xx=impmetric(xx - reloriginx);
-				globaltextstring=globaltextstring + System.Convert.ToString(xx / 1000) + ".";
+				globaltextstring=globaltextstring + ((xx < 0 && xx > -1000) ? "-" : "") + System.Convert.ToString(xx / 1000) + ".";
 				xx=abs(xx);
 				xx=(xx % 1000)+ 0;
 				if(xx > -1 && xx < 10) globaltextstring=globaltextstring + "00";
