@@ -1398,7 +1398,7 @@ namespace britefen
                     if (autosquarederrorq != 0)
                     {
                         MessageBox.Show("Components will go off board. Reduce spacing.", "Auto-autoplace");
-                        offboard = true;
+                        offboard = (combcount == 1);
                         break;
                     }
 

@@ -69,6 +69,7 @@ namespace britefen
             if (autosquarederrorq != 0)
             {
                 MessageBox.Show("Components will go off board.", "Place and Route");
+                if (combcount > 1) goto pr3;
                 goto pr9;
             }
             simpleroute();
