@@ -426,7 +426,7 @@ namespace britefen
                 cx -= SCHEMSTARTy;
                 cx += SYMBOLSTARTY;
                 toriginy1 = cx;
-                tangle1 = slibrary[di + 4] & 3;
+                tangle1 = (slibrary[di + 4] & 3) * 90;
 
                 toriginx2 = SYMBOLSTARTX;
                 toriginy2 = SYMBOLSTARTY;

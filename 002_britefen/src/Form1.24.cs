@@ -961,7 +961,7 @@ xsdi1:
             temp -= SCHEMSTARTy;
             temp += SYMBOLSTARTY;
             toriginy1 = temp;
-            tangle1 = slibrary[di + 4] & 3;
+            tangle1 = (slibrary[di + 4] & 3) * 90;
             toriginx2 = SYMBOLSTARTX;
             toriginy2 = SYMBOLSTARTY;
             tangle2 = (SYMBOLANGLE);

@@ -443,7 +443,7 @@ m=slibrary[k+9];
 m-=SCHEMSTARTy;
 m+=SYMBOLSTARTY;
 toriginy1=m;
-tangle1=slibrary[k+7]&3;
+tangle1=(slibrary[k+7]&3)*90;
 toriginx2=SYMBOLSTARTX;toriginy2=SYMBOLSTARTY;
 tangle2=SYMBOLANGLE;
 k+=10;
@@ -477,7 +477,7 @@ m=slibrary[k+5];
 m-=SCHEMSTARTy;
 m+=SYMBOLSTARTY;
 toriginy1=m;
-tangle1=slibrary[k+7]&3;
+tangle1=(slibrary[k+7]&3)*90;
 toriginx2=SYMBOLSTARTX;toriginy2=SYMBOLSTARTY;
 tangle2=SYMBOLANGLE;
 
@@ -544,7 +544,7 @@ l=slibrary[di+1];
 l-=SCHEMSTARTy;
 l+=SYMBOLSTARTY;
 toriginy1=l;
-tangle1=slibrary[di+4]&3;
+tangle1=(slibrary[di+4]&3)*90;
 toriginx2=SYMBOLSTARTX;toriginy2=SYMBOLSTARTY;
 tangle2=SYMBOLANGLE;
 t=slibrary[di+2]&0xff;	/* layer */

@@ -218,7 +218,7 @@ namespace britefen
                 num4 -= this.SCHEMSTARTy;
                 num4 += this.SYMBOLSTARTY;
                 this.toriginy1 = num4;
-                this.tangle1 = this.slibrary[di + 4] & 3;
+                this.tangle1 = (this.slibrary[di + 4] & 3) * 90;
                 this.toriginx2 = this.SYMBOLSTARTX;
                 this.toriginy2 = this.SYMBOLSTARTY;
                 this.tangle2 = this.SYMBOLANGLE;
