@@ -436,11 +436,20 @@ L4:
 
         void via_via()
         {
-            int j, k, n;
+            int j, k, l, n;
             n = viacomp2address;
             while (true)
             {
                 if (trackdata[n] == 65535) return;
+                l = viacomp2address;
+                for (k = 0; k < 16; k++) if (trackdata[n + k] != trackdata[l + k]) break;
+                if (k == 16)
+                {
+                    n += 16;
+                    while (trackdata[n] != reset0) n += 9;
+                    n++;
+                    continue;
+                }
                 n = n + 16 + 9;
                 while (true)
                 {
