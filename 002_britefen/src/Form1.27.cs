@@ -600,7 +600,7 @@ namespace britefen
 				do {
 					getnextgerber( sw );
 					eax = getgerber();
-				} while( eax != mode_newpin );
+				} while( eax != mode_newpin && eax != 255 );
 				getnextgerber( sw );
 				
 			} //End loop for() 
@@ -628,7 +628,7 @@ namespace britefen
 					do {
 						getnextgerber( sw );
 						eax = getgerber();
-					} while( eax != 10 );
+					} while( eax != 10 && eax != 255 );
 					getnextgerber( sw );
 					continue;
 				}
@@ -821,7 +821,7 @@ namespace britefen
 			while(true) {
 				getnextgerber( sw );
 				eax = getgerber();
-				if( eax != mode_newpin )continue;
+				if( eax != mode_newpin && eax != 255 )continue;
 				getnextgerber( sw );
 				getnextgerber( sw );
 				eax = ecx;
@@ -862,7 +862,7 @@ namespace britefen
 			do {
 				getnextgerber( sw );
 				eax = getgerber();
-			} while( eax != mode_newpin );
+			} while( eax != mode_newpin && eax != 255 );
 			getnextgerber( sw );
 			getnextgerber( sw );
 			eax = ecx;

@@ -109,10 +109,11 @@ public class RulesPourGerberTests
     {
         string drive = Harness.PrepareDrive(), output = drive + "pcbcad52/output/";
         Directory.CreateDirectory(output);
-        // RS-274X as the reader takes it: an aperture of 50 thou, a line from (1000,1000) to (2000,1000), a flash at (3000,2000)
-        File.WriteAllText(output + "copper.gbr", "G04 copper*\r\n%ADD10C,0.050*%\r\nG01*\r\nD10*\r\nX1000Y1000D02*\r\nX2000Y1000D01*\r\nX3000Y2000D03*\r\nM02*\r\n");
+        // RS-274X as the reader takes it: an aperture of 50 thou, a line from (1000,1000) to (2000,1000), a flash at (3000,2000);
+        // both files end with a line that has no line end
+        File.WriteAllText(output + "copper.gbr", "G04 copper*\r\n%ADD10C,0.050*%\r\nG01*\r\nD10*\r\nX1000Y1000D02*\r\nX2000Y1000D01*\r\nX3000Y2000D03*\r\nM02*\r\nG04 end*");
         // Excellon: tool 1 of 40 thou, one hole at (1000,1000)
-        File.WriteAllText(output + "board.drl", "M48\r\nT1C0.040\r\n%\r\nT1\r\nX1000Y1000\r\nM30\r\n");
+        File.WriteAllText(output + "board.drl", "M48\r\nT1C0.040\r\n%\r\nT1\r\nX1000Y1000\r\nM30\r\n;end");
         britefen.Form1 form = Harness.Start(() => new britefen.Form1());
         try
         {
