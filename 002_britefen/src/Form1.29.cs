@@ -166,6 +166,7 @@ Array.Copy(pourdata99, pourdata88, pourdata.Length);
 void copyzerotomainy()
 {
 if(symboldatam00[0]==255) return;
+copymaintozero();
 Array.Copy(symboldatam00, symboldata, symboldata.Length);
 Array.Copy(trackdatam00, trackdata, trackdata.Length);
 Array.Copy(textdatam00, textdata, textdata.Length);

@@ -10,6 +10,7 @@ namespace pcbsymb52
     {
         private void copyzerotomainy()
         {
+            copymaintozero();
             Array.Copy(trackdatam00, trackdata, trackdata.Length);
             Array.Copy(padatam00, padata, padata.Length);
             Array.Copy(condatam00, condata, condata.Length);

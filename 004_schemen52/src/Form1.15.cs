@@ -11,6 +11,7 @@ namespace schemen52
 		void copyzerotomainy()
 		{
 			if (symboldatam00[0]==255) return;
+			copymaintozero();
 			
 			Array.Copy(symboldatam00,symboldata,symboldata.Length);
 			Array.Copy(trackdatam00,trackdata,trackdata.Length);

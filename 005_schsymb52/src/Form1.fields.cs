@@ -113,6 +113,7 @@ namespace schsymb52
 
         private void copyzerotomainy()
         {
+            copymaintozero();
             undotomain(undoy[0]);
             for (int i = 0; i < 4; i++) undocopy(undoy[i + 1], undoy[i]);
         }

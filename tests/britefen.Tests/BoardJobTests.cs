@@ -524,8 +524,10 @@ public class BoardJobTests
             Key(f, Keys.Z);
             Assert.Equal(1, TrackCount(f));
             Key(f, Keys.Y);
-            Hold(Keys.Control, false);
             Assert.Equal(2, TrackCount(f));
+            Key(f, Keys.Z);                       // an undo after the redo goes back one step again
+            Hold(Keys.Control, false);
+            Assert.Equal(1, TrackCount(f));
             string jpg = Drive(f) + "pcbcad52/board.jpg";
             Harness.AnswerFile("board.jpg");   // a bare name, as a user types it
             Menu(f, "screencapture");
