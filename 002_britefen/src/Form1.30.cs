@@ -122,7 +122,7 @@ namespace britefen
                {
                   if (trackdata[si + 5] == trackdata[ei + 5])
                   {
-                     if ((trackdata[si + 3] & 0xff) == (trackdata[ei + 5] & 0xff))
+                     if ((trackdata[si + 3] & 0xff) == (trackdata[ei + 3] & 0xff))
                      {
                         return ei;
                      }
@@ -357,6 +357,7 @@ namespace britefen
          }
          int countfree2 = 0;
          layer = 2;
+         zx = routex;
          while (true)
          {
             if (zx == finalx) break;
@@ -417,6 +418,7 @@ namespace britefen
          }
          int countfree2 = 0;
          layer = 2;
+         zy = routey;
          while (true)
          {
             if (zy == finaly) break;
@@ -1016,18 +1018,6 @@ return 0;
                      layer2a = (complextrackdata[si + 2] & 0xff);
                   }
                }
-               if ((complextrackdata[di + 3] & set8) == 0)
-               {
-               }
-               else
-               {
-                  layera = getpinlayeroftrackseg(di);
-                  if (layera == 128)
-                  {
-                     layer1b = 128;
-                     layer2b = layer1b;
-                  }
-               }
                if ((complextrackdata[si + 3] & set8) == 0)
                {
                }
@@ -1036,8 +1026,8 @@ return 0;
                   layera = getpinlayeroftrackseg(si);
                   if (layera == 128)
                   {
-                     layer1b = 128;
-                     layer2b = layer1b;
+                     layer1a = 128;
+                     layer2a = layer1a;
                   }
                }
                if (complextrackdata[di + 2] == reset1)
@@ -1057,6 +1047,18 @@ return 0;
                   {
                      layer1b = (complextrackdata[di + 9 + 2] & 0xff);
                      layer2b = (complextrackdata[di + 2] & 0xff);
+                  }
+               }
+               if ((complextrackdata[di + 3] & set8) == 0)
+               {
+               }
+               else
+               {
+                  layera = getpinlayeroftrackseg(di);
+                  if (layera == 128)
+                  {
+                     layer1b = 128;
+                     layer2b = layer1b;
                   }
                }
                if (ax == aex)
