@@ -1955,6 +1955,7 @@ int textdatapast255(int ebx)
         // begin
         // if (x1=x2)and(y1=y2) then exit 0;
         if (x1 == x2 && y1 == y2) return 0;
+        double angle = 0;
         // angle:=360-angle;
         angle = 360 - angle;
         double a3;
