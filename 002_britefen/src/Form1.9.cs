@@ -871,11 +871,11 @@ namespace britefen
                 dx = line2x1;
                 cx = line2x2;
                 line2x1 = cx;
-                line2x1 = dx;
+                line2x2 = dx;
                 dx = line2y1;
                 cx = line2y2;
                 line2y1 = cx;
-                line2y1 = dx;
+                line2y2 = dx;
             }
         }
 
