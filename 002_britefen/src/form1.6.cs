@@ -30,7 +30,7 @@ namespace britefen
                     }
                     fa /= radians;
                     fa = Math.Tan(fa);
-                    as1 = line1radius * (int)(fa * 1.414);
+                    as1 = (int)(line1radius * fa * 1.414);
                 }
             }
             int as2 = line2radius;
@@ -49,7 +49,7 @@ namespace britefen
                     }
                     fa /= radians;
                     fa = Math.Tan(fa);
-                    as2 = line2radius * (int)(fa * 1.414);
+                    as2 = (int)(line2radius * fa * 1.414);
                 }
             }
             int mgone = 0;
