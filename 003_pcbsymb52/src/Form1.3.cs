@@ -398,7 +398,7 @@ if ( i > LOWERLIMIT && i < UPPERLIMIT && j > LOWERLIMIT && j < UPPERLIMIT )
 {
 k = i-reloriginx;
 k = impmetric(k);
-toptext = toptext + "X=" + Convert.ToString(k/1000) + ".";
+toptext = toptext + "X=" + (k < 0 && k > -1000 ? "-" : "") + Convert.ToString(k/1000) + ".";
 k = abs(k);
 k = k % 1000;
 if ( k > -1 && k < 10 ) toptext = toptext + "00";
@@ -409,7 +409,7 @@ else	toptext = toptext + "in ";
 
 k = j-reloriginy;
 k = impmetric(k);
-toptext = toptext + "Y=" + Convert.ToString(k/1000) + ".";
+toptext = toptext + "Y=" + (k < 0 && k > -1000 ? "-" : "") + Convert.ToString(k/1000) + ".";
 k = abs(k);
 k = k % 1000;
 if ( k  > -1 && k < 10 ) toptext = toptext + "00";
