@@ -408,7 +408,7 @@ namespace britefen {
                 redraw();
             } /* Select track complete. */
             /* Block mode */
-            else if (mode == MODE_BLOCKMODESTART) {
+            else if (mode == MODE_BLOCKMODESTART && e.Button == MouseButtons.Left) {
                 bendy = snapax(yyyy + middley);
                 bendx = snapax(xxxx + middlex);
                 if (!(bendx <= UPPERLIMIT && bendx >= LOWERLIMIT &&

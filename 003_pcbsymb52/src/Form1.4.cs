@@ -733,7 +733,7 @@ namespace pcbsymb52
 					oldxx = bstartx;
 					oldyy = bstarty;
 				}
-				else if (mode == mode_blockmode2)
+				else if (mode == mode_blockmode2 && e.Button == MouseButtons.Left)
 				{//second corner of blockmode	
 					bendy = snapax (bufferint2+middley);
 					bendx = snapax (bufferint+middlex);

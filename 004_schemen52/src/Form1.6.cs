@@ -1427,7 +1427,7 @@ namespace schemen52
         ///////////////////
         ///////////////////
 
-        if (mode == 32)
+        if (mode == 32 && e.Button == MouseButtons.Left)
         {
             bendy = snapax(mouseytmp + middley);
             bendx = snapax(mousextmp + middlex);

@@ -1176,7 +1176,7 @@ namespace schsymb52
 						redraw();
 					}
 
-					if (mode==32)
+					if (mode==32 && e.Button==System.Windows.Forms.MouseButtons.Left)
 					{
 						bendy=snapax(ac+middley);
 						bendx=snapax(ab+middlex);
