@@ -499,7 +499,7 @@ public partial class Form1 : Form {
 		if (ax<0 || ax>127) {MessageBox.Show("Track segment layer out of range."); goto ab6;}
 		copymaintozero();
 		dx=trackmaxadd+4;
-		trackdata[dx+2]=(trackdata[dx+2] & 0xFF00)+ax;
+		if (!(trackdata[dx]==reset0)) trackdata[dx+2]=(trackdata[dx+2] & 0xFF00)+ax;
 		Invalidate();
 		nexttracklayer=ax;
 		 trackinfo();
