@@ -452,10 +452,11 @@ namespace pcbsymb52
                 if (form28.dr == 0)
                     goto L4;
 
+                Int32 refsize, refwidth;
                 try
                 {
-                    this.globalrefsize = Convert.ToInt32(form28.textBox1.Text);
-                    this.globalrefwidth = Convert.ToInt32(form28.textBox2.Text);
+                    refsize = Convert.ToInt32(form28.textBox1.Text);
+                    refwidth = Convert.ToInt32(form28.textBox2.Text);
                 }
                 catch
                 {
@@ -463,16 +464,18 @@ namespace pcbsymb52
                     continue;
 
                 }
-                if (this.globalrefsize > 255 || this.globalrefsize < 8)
+                if (refsize > 255 || refsize < 8)
                 {
                     MessageBox.Show("Reference size out of range.");
                     continue;
                 }
-                if (this.globalrefwidth > 255 || this.globalrefwidth < 1)
+                if (refwidth > 255 || refwidth < 1)
                 {
                     MessageBox.Show("Reference width out of range.");
                     continue;
                 }
+                this.globalrefsize = refsize;
+                this.globalrefwidth = refwidth;
                 break;
             }
             reftype = form28.listBox1.SelectedIndex;
@@ -1219,8 +1222,8 @@ namespace pcbsymb52
                 trackdata[esi + 1] : trackdata[esi + 4 + 1];
             Double dangle = degree2 - degree1;
             ++dangle;
-            if (dangle < 0.0)
-                dangle = degree1 - degree2;
+            if (degree1 > degree2)
+                dangle += 360;
             if (dangle < 2.0)
                       dangle = 2.0;
 
@@ -1235,7 +1238,7 @@ namespace pcbsymb52
         L2:
             Int32 eaxnewdegree;
             again:
-            eaxnewdegree = i;
+            eaxnewdegree = i % 360;
             Double edimuliplier = sindx2(eaxnewdegree);
 
             edimuliplier *= tcradius / 255.0;

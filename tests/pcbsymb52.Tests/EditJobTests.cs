@@ -136,8 +136,8 @@ public class EditJobTests : IDisposable
         Assert.Equal(new[] { 32500, 32000, 65533 }, t.Skip(14).Take(3));
         Assert.Equal(new[] { 32300, 32200 }, t.Skip(22).Take(2));
 
-        // an arc from the copy's first segment, 0 to 90 degrees: a new track of 91 points
-        Harness.Answer<Form2777>(d => { d.textBox1.Text = "0"; d.textBox2.Text = "90"; Harness.Press(d, "OK"); });
+        // an arc from the copy's first segment, 300 to 30 degrees (across 0): a new track of 91 points
+        Harness.Answer<Form2777>(d => { d.textBox1.Text = "300"; d.textBox2.Text = "30"; Harness.Press(d, "OK"); });
         Key(Keys.J);
         Assert.Equal(3, Tracks().Length);
         Assert.Equal(27 + 91 * 4, Array.IndexOf(t, 65534, 27));
