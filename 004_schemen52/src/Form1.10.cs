@@ -410,7 +410,7 @@ f.comboBox1.Items.Add("0");
 f.comboBox1.Items.Add("90");
 f.comboBox1.Items.Add("180");
 f.comboBox1.Items.Add("270");
-f.comboBox1.SelectedIndex = 0;
+f.comboBox1.SelectedIndex = i;
 f.comboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
 f.comboBox1.Focus();
 f.ShowDialog();
