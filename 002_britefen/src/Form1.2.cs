@@ -407,6 +407,7 @@ namespace britefen {
 			if(System.IO.File.Exists(schematicfname) == false) {
 				System.Windows.Forms.MessageBox.Show(schematicfname + " File missing");
 				System.Windows.Forms.Application.Exit();
+				return;
 			}
 			System.IO.FileStream fs=new System.IO.FileStream(schematicfname,System.IO.FileMode.Open,System.IO.FileAccess.Read);
 			System.IO.BinaryReader r1=new System.IO.BinaryReader(fs);

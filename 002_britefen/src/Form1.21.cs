@@ -1234,6 +1234,7 @@ namespace britefen
             {
                 System.Windows.Forms.MessageBox.Show("File missing");
                 Application.Exit();
+                return;
             }
 
             int x, j, i;

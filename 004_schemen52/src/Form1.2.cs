@@ -7,6 +7,7 @@ namespace schemen52
 {
     public partial class Form1
     {
+        private bool savecancelled;
         private int loadref()
         {
             if (File.Exists(drivestring + reffname) == false)
@@ -295,7 +296,13 @@ namespace schemen52
                     unhatchtracks();
                     unhatchtexts();
                     unhatchsymbols();
+                    savecancelled = false;
                     commonsave();
+                    if (savecancelled)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
                     savedeflt();
                     StreamWriter str = new StreamWriter(drivestring + previousfname);
                     q = 0;
@@ -346,6 +353,7 @@ namespace schemen52
             {
                 System.Windows.Forms.MessageBox.Show("File missing");
                 System.Windows.Forms.Application.Exit();
+                return;
             }
             int q, i, j;
             FileStream fs1 = new FileStream(schematicfname, FileMode.Open, FileAccess.Read);
@@ -507,7 +515,7 @@ namespace schemen52
             dlg1.InitialDirectory = drivestring + "pcbcad52\\";
             dlg1.Filter = "Schematic files |*.sch";
             dlg1.FileName = schematicfname;
-            if (Convert.ToString(dlg1.ShowDialog()) != "OK") return;
+            if (Convert.ToString(dlg1.ShowDialog()) != "OK") { savecancelled = true; return; }
             schematicfname = dlg1.FileName;
             //save with given fname
             if (getfileextension(schematicfname) != ".sch") goto l0;

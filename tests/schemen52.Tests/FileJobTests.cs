@@ -45,8 +45,12 @@ public class FileJobTests
             Assert.Equal(78, trackdata[36]);   // the second net's name
             Assert.NotEqual(string.Join(",", new ArraySegment<int>(trackdata, 1, 16)), string.Join(",", new ArraySegment<int>(trackdata, 36, 16)));
 
-            // closing: Cancel keeps the program open; Yes saves (No, in SchematicMaker.Close, just closes)
+            // closing: Cancel keeps the program open, so does Yes with the save dialog cancelled; Yes saves (No, in SchematicMaker.Close, just closes)
             Harness.Answer<Form>(f => Harness.Press(f, "Cancel"), f => f.GetType().Name == "MessageBoxForm");
+            form.Close();
+            Assert.False(form.IsDisposed);
+            Harness.Answer<Form>(f => { Harness.Answer<Form>(d => Harness.Press(d, "Cancel"), d => d.GetType().Name == "DialogForm"); Harness.Press(f, "Yes"); },
+                f => f.GetType().Name == "MessageBoxForm");
             form.Close();
             Assert.False(form.IsDisposed);
             Harness.Answer<Form>(f => Harness.Press(f, "Yes"), f => f.GetType().Name == "MessageBoxForm");
