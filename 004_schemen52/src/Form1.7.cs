@@ -323,7 +323,7 @@ namespace schemen52
         L339:
             trackdata[ebx] = dx;
             trackdata[ebx + 1] = cx;
-            trackdata[ebx + 2] = dx;
+            trackdata[ebx + 2] = 0;
             trackdata[ebx + 3] = 0;
             trackdata[ebx + 4] = 0;
             trackdata[ebx + 5] = 0;
