@@ -354,7 +354,7 @@ namespace schemen52
 						
 
 		//7505
-				if ((trackdata[esi + 9 + 2] & set8) == 0) goto L8;			//if not selected
+				if ((trackdata[esi + 9 + 3] & set12) == 0) goto L8;			//if not selected
 			ebx = ebx + 16;
 			ebp = esi;
 						while (trackdata[ebp] != reset0)
