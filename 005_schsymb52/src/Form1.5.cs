@@ -727,6 +727,7 @@ namespace schsymb52
 					condata[conmaxadd+2]=condata[conmaxadd+2] | set13;
 
 					redraw();
+					return;
 				}
 
 				if (mode==mode_newreference && e.Button==System.Windows.Forms.MouseButtons.Left)
@@ -760,6 +761,7 @@ namespace schsymb52
 					refdata[refmaxadd + 2] = refdata[refmaxadd + 2] | set13;
 
 					redraw();
+					return;
 				}
 
 				if (mode==mode_repeatreference && e.Button==System.Windows.Forms.MouseButtons.Left)
