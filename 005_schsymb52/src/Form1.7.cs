@@ -580,7 +580,7 @@ int middlex1=trackdata[eax];if (trackdata[eax]>trackdata[eax+4]) middlex1=trackd
 int middley1=trackdata[eax+1];if (trackdata[eax+1]>trackdata[eax+4+1]) middley1=trackdata[eax+4+1];
 
 int erdegreecount=j-i;erdegreecount++;
-if (erdegreecount<0) erdegreecount=i-j;
+if (erdegreecount<=0) erdegreecount+=360;
 if (erdegreecount<2) {erdegreecount=2;}
 
 /*	address of end of current track  */
@@ -599,7 +599,7 @@ else trackdata[j+2]=0;
 trackdata[j+3]=0;trackdata[j+4]=0;trackdata[j+5]=0;
 trackdata[j+6]=1;trackdata[j+7]=12;trackdata[j+8]=24;
 j+=4;
-i++;
+i++;if (i>=360) i-=360;
 erdegreecount--;} while (erdegreecount!=0);
 trackdata[j]=reset0;trackdata[j+1]=NETNAMEMAPLEN;
 hatchtrackmaxadd();settrackoriginxy();

@@ -117,8 +117,8 @@ public class EditJobTests : IDisposable
         Click(31900, 32500);
         Assert.Equal(new[] { 31900, 32500, 32300, 32800 }, new[] { t[14], t[15], t[22], t[23] });
 
-        Harness.Answer<schsymb52.Form2777>(d => { d.textBox1.Text = "0"; d.textBox2.Text = "90"; Harness.Press(d, "OK"); });
-        Key(Keys.J);                            // a quarter circle is added as a new line
+        Harness.Answer<schsymb52.Form2777>(d => { d.textBox1.Text = "300"; d.textBox2.Text = "30"; Harness.Press(d, "OK"); });
+        Key(Keys.J);                            // a quarter circle across 0 degrees is added as a new line
         int start = Int("trackmaxadd");
         while (t[start + 2] != 65533) start -= 4;
         Assert.Equal(27, start);
