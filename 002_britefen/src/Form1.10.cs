@@ -956,7 +956,7 @@ lbl_al4:
             int halfheight;
 
             inputchar -= 32;
-            if (inputchar > 96) return;
+            if (inputchar < 0 || inputchar > 96) return;
             bx = inputchar * 32;
 
             halfwidth = 150;
@@ -1189,7 +1189,7 @@ lbl_al4:
             int halfheight;
 
             inputchar -= 32;
-            if (inputchar > 96) return;
+            if (inputchar < 0 || inputchar > 96) return;
             bx = inputchar * 32;
 
             halfwidth = 150;

@@ -90,7 +90,7 @@ namespace britefen
 
             inputchar -= 32;
 
-            if (inputchar > 96) return;
+            if (inputchar < 0 || inputchar > 96) return;
 
             ri = inputchar * 32;
 

@@ -385,7 +385,7 @@ xprintodtxt2:
             int bx;
             int cx, dx;
             inputchar -= 32;
-            if (inputchar > 96) return;
+            if (inputchar < 0 || inputchar > 96) return;
             bx = inputchar * 32;
             int offsetx;
             int offsety;
@@ -596,7 +596,7 @@ xpodraws3:
             int data;
             int bx;
             int cx, dx;
-            inputchar -= 32; if (inputchar > 96) return;
+            inputchar -= 32; if (inputchar < 0 || inputchar > 96) return;
             bx = inputchar * 32;
             int offsetx;
             int offsety;

@@ -307,7 +307,7 @@ int bufw1,bufh1;
 
 
 inputchar-=32;
-if(inputchar>=97) return;
+if(inputchar<0 || inputchar>=97) return;
 lebx=inputchar*32;
 bufw1=150;
 bufw1=divsize(bufw1);
@@ -620,7 +620,7 @@ int bufw1,bufh1;
 
 
 inputchar-=32;
-if(inputchar>=97) return;
+if(inputchar<0 || inputchar>=97) return;
 lebx=inputchar*32;
 bufw1=150;
 bufw1=divsize(bufw1);

@@ -131,7 +131,7 @@ namespace britefen
 			int eax;
 			int ebx;
 			inputchar -= 32;
-			if( inputchar > 96 )return;
+			if( inputchar > 96 || inputchar < 0 )return;
 			ebx = inputchar;
 			ebx *= 32;
 			int edx;

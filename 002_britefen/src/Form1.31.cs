@@ -16,7 +16,7 @@ namespace britefen {
 			int		kx;
 
 			inputchar -= 32;
-			if ( inputchar > 96 ) return;
+			if ( inputchar < 0 || inputchar > 96 ) return;
 			di = inputchar * 32;
 			int		tempw;
 			tempw = 150;
@@ -430,7 +430,7 @@ namespace britefen {
 			int		kx;
 
 			inputchar -= 32;
-			if ( inputchar > 96 ) return;
+			if ( inputchar < 0 || inputchar > 96 ) return;
 			di = inputchar * 32;
 			int		tempw;
 			tempw = 150;

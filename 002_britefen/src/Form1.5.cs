@@ -874,7 +874,7 @@ int textdatapast255(int ebx)
 		// inputchar:=inputchar-32;
 		inputchar = inputchar - 32;
 		// if inputchar>96 then exit;
-		if (inputchar > 96) return;
+		if (inputchar < 0 || inputchar > 96) return;
 		// l:=inputchar*16*2;
 		l = inputchar * 16 * 2;
 		// p:=150;

@@ -675,7 +675,7 @@ namespace pcbsymb52
         private void textchar(int inputchar, PaintEventArgs e)
         {
             inputchar -= 32;
-            if (inputchar > 96)
+            if (inputchar < 0 || inputchar > 96)
                 return;
 
             int eax, cx, dx;

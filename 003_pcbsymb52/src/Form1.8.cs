@@ -871,7 +871,7 @@ skiprot:
 		void PRINTtextchar(PrintPageEventArgs e, int inputchar)
 		{
 			inputchar = inputchar - 32;				// range is now 0 - 95
-			if(inputchar > 96) return;
+			if(inputchar < 0 || inputchar > 96) return;
 			int n = 150;
 			n = divsize(n);
 			n /= 2;

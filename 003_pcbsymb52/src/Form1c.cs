@@ -351,7 +351,7 @@ namespace pcbsymb52
         void printw1textchar(PrintPageEventArgs e, Int32 inputchar, Int32 radius)
         {
             inputchar -= 32;
-            if (inputchar > 96)
+            if (inputchar < 0 || inputchar > 96)
                 return;
             Int32 eax;
             Int32 esi = inputchar * 32;

@@ -456,7 +456,7 @@ namespace schemen52
         private void printw1textchar(System.Drawing.Printing.PrintPageEventArgs e, int inputchar)//Draw char 'character' on print page
         {
 
-            inputchar -= 32; if (inputchar > 96) return;//Only lib is 96 vectorized chars  //Character
+            inputchar -= 32; if (inputchar < 0 || inputchar > 96) return;//Only lib is 96 vectorized chars  //Character
             int si2, al, bx, ax;
             int hi;
             int xoffset, yoffset;
@@ -610,7 +610,7 @@ namespace schemen52
 	private void printtextchar(System.Drawing.Printing.PrintPageEventArgs e, int inputchar)//Draw textchar on printer
         {
 
-            inputchar -= 32; if (inputchar > 96) return;//Only lib is 96 vectorized chars  //Character
+            inputchar -= 32; if (inputchar < 0 || inputchar > 96) return;//Only lib is 96 vectorized chars  //Character
             int si2, al, bx, ax;
             int hi;
             int xoffset, yoffset;

@@ -187,7 +187,7 @@ public partial class Form1 : Form
     void shadowtextchar(PaintEventArgs e, int inputchar)
     {
         inputchar -= 32;
-        if (inputchar > 96)
+        if (inputchar < 0 || inputchar > 96)
             return;
         int ebx = inputchar * 32, ax, cx, dx;
         int halft, halftsize;
@@ -379,7 +379,7 @@ public partial class Form1 : Form
     void shadoww1textchar(PaintEventArgs e, int inputchar, Brush color)
     {
         inputchar -= 32;
-        if (inputchar > 96)
+        if (inputchar < 0 || inputchar > 96)
             return;
         int ax, dx;
         int ebx = inputchar * 32;

@@ -819,7 +819,7 @@ namespace schemen52
 		{
 			inputchar -= 32;
 
-			if (inputchar > 96)
+			if (inputchar < 0 || inputchar > 96)
 				return;
 
 			if (inputchar < 0)
@@ -949,7 +949,7 @@ namespace schemen52
 			//  and we call drawlinehatch instead of drawline
 
 			inputchar -= 32;
-			if (inputchar > 96)
+			if (inputchar < 0 || inputchar > 96)
 				return;
 
 			if (inputchar < 0)

@@ -10,7 +10,7 @@ namespace schsymb52
 		private void textchar(int inputchar,PaintEventArgs e)
 		{
 	inputchar -= 0x20;
-	if (inputchar > 96) return;
+	if (inputchar < 0 || inputchar > 96) return;
 	int ax=inputchar*32;
 	int xx,yy,cx;
 	int dx=150;
@@ -223,7 +223,7 @@ LTC1:
 	private void w1textchar(int inputchar,Brush color,PaintEventArgs e)
 	{
 	inputchar -= 0x20;
-	if (inputchar > 96) return;
+	if (inputchar < 0 || inputchar > 96) return;
 	int xx,yy,cx;
 	int ax=inputchar*32;
 	int dx=150;

@@ -270,7 +270,7 @@ namespace schsymb52
             int di, dx, bp;
 
             inputchar -= 32;
-            if (inputchar > 96) return;
+            if (inputchar < 0 || inputchar > 96) return;
 
             dhi = inputchar * 32;
             di = 150;
@@ -365,7 +365,7 @@ namespace schsymb52
             int di, dx, bp;
 
             inputchar -= 32;
-            if (inputchar > 96) return;
+            if (inputchar < 0 || inputchar > 96) return;
 
             dhi = inputchar * 32;
             di = 150;
