@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Issue 11, groups 1-4: forward annotation, autoplace, autoroute and optimise, on the board forward-annotated from board.sch.
+// Forward annotation, autoplace, autoroute and optimise, on the board forward-annotated from board.sch.
 public class AnnotatePlaceRouteTests
 {
     static int[] Data(Form f, string name) => Harness.Get<int[]>(f, name);

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Issue 10: the board, footprint, track, text, block, print and view jobs of britefen, each run through Form1 as a user runs it.
+// The board, footprint, track, text, block, print and view jobs of britefen, each run through Form1 as a user runs it.
 public class BoardJobTests
 {
     // A footprint library made as a user makes one in pcbsymb52: SIL wizard (8 pads, inches, the given name),

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Issue 11, groups 5-7: design rules, copper pour and Gerber import, run through britefen's own handlers.
+// Design rules, copper pour and Gerber import, run through britefen's own handlers.
 public class RulesPourGerberTests
 {
     static bool Open<T>() => Application.OpenForms.OfType<T>().Any(f => (f as Form).Visible);

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using pcbsymb52;
 using Xunit;
 
-// Group 7: blockmode (F9): select with two clicks, rotate both ways, origin, repeat, shift, print, erase.
+// Blockmode (F9): select with two clicks, rotate both ways, origin, repeat, shift, print, erase.
 public class BlockmodeJobTests
 {
     [Fact]

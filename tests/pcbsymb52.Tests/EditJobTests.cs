@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Xunit;
 using pcbsymb52;
 
-// Issue 6, groups 2-6 and 9: tracks, pads, text, pins, references and the view, each run through Form1's own
+// Tracks, pads, text, pins, references and the view, each run through Form1's own
 // keys, menus and mouse clicks (points given in mils, at the default zoom 3 one pixel is one mil).
 public class EditJobTests : IDisposable
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using pcbsymb52;
 
-// What the job tests of groups 1, 7, 8 and 10 share: the wizard's answers, message boxes, printing, keys and clicks.
+// What the library, blockmode, wizard and status job tests share: the wizard's answers, message boxes, printing, keys and clicks.
 static class JobSteps
 {
     // Answers the message boxes shown next, in order, with the given buttons; returns their texts as they come.

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using pcbsymb52;
 using Xunit;
 
-// Group 10: status, realign definition (menu and context menu), undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg), Help
+// Status, realign definition (menu and context menu), undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg), Help
 // and closing, which saves pcbsymb.def. (Help is left out: Mono's shell execute refuses manual.htm here, see the report.)
 public class StatusJobTests
 {

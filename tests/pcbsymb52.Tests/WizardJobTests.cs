@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using pcbsymb52;
 using Xunit;
 
-// Group 8: the definition wizards (SIL, DIL, circular, quad, BGA), each through Form29 (units) and Form32 (keep, change, print).
+// The definition wizards (SIL, DIL, circular, quad, BGA), each through Form29 (units) and Form32 (keep, change, print).
 public class WizardJobTests
 {
     [Fact]

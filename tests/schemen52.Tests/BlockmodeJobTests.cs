@@ -5,7 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 5: blockmode (F9): select, print, origin, rotate both ways, shift, repeat, erase.
+// Blockmode (F9): select, print, origin, rotate both ways, shift, repeat, erase.
 public class BlockmodeJobTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 1: new and clear, save, load, merge, load previous, the Directory and Libraries browsers, closing.
+// New and clear, save, load, merge, load previous, the Directory and Libraries browsers, closing.
 public class FileJobTests
 {
     [Fact]

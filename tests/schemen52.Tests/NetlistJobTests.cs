@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 7: the .netlist file of the schematic's nets and pins.
+// The .netlist file of the schematic's nets and pins.
 public class NetlistJobTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Group 6: a new sheet outline (Form200: size) with its title text.
+// A new sheet outline (Form200: size) with its title text.
 public class SheetJobTests
 {
     [Fact]

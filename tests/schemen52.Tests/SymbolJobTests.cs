@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 4: symbols placed (F8 from a .slb, from the used list, dragged from the library list), edited, updated from the libraries.
+// Symbols placed (F8 from a .slb, from the used list, dragged from the library list), edited, updated from the libraries.
 public class SymbolJobTests
 {
     static int[] Symbol(Form form, int n)

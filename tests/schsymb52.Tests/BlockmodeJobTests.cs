@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 8: blockmode (F9) through the started program's keys, mouse and context menu.
+// Blockmode (F9) through the started program's keys, mouse and context menu.
 public class BlockmodeJobTests
 {
     [Fact]

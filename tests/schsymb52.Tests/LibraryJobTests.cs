@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 1: library (.slb) jobs through the started program's own menu handlers and dialogs.
+// Library (.slb) jobs through the started program's own menu handlers and dialogs.
 public class LibraryJobTests
 {
     [Fact]

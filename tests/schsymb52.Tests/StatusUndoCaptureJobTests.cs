@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 11: status, realign definition, undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg) and closing (schsymb.def).
+// Status, realign definition, undo and redo (Ctrl+Z, Ctrl+Y), screen capture (.jpg) and closing (schsymb.def).
 public class StatusUndoCaptureJobTests
 {
     // Ctrl held as the keyboard state Mono's X11 driver keeps (keydown2 reads Control.ModifierKeys), then the key

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Group 9: the definition wizard (SIL Form16, DIL Form15, quad Form18) with the pin names (Form17).
+// The definition wizard (SIL Form16, DIL Form15, quad Form18) with the pin names (Form17).
 public class WizardJobTests
 {
     // the pins of condata: number and name (10 words, then the name ended by 255; the list ended by 65535)
