@@ -16,7 +16,7 @@ namespace britefen
         private Point screenOffset;
         private int ClientWidth, ClientHeight;
 
-        // the names Form1.13.cs uses, with the values the rest of the code uses
+        // the names Form1.MouseDown.cs uses, with the values the rest of the code uses
         private const int NO = 0;
         private const int YES = 1;
         private const int TRACK_RECORDLENGTH = 9;

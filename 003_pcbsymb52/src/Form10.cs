@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Segment layer (Form1.5.cs trackseglayerclick): the layer of the current segment.
+    // Segment layer (Form1.PadsTracks.cs trackseglayerclick): the layer of the current segment.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form10 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // BGA package wizard (Form1.11.cs bgapackageclick). label1 shows the units; the combo boxes' SelectedIndex is the size
+    // BGA package wizard (Form1.Wizards.cs bgapackageclick). label1 shows the units; the combo boxes' SelectedIndex is the size
     // in mils; listBox1 holds the 26 reference types. OK sets dr = 1, Cancel leaves dr = 0.
     public class Form1001 : Dialog
     {

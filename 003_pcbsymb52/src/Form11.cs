@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Resist on/off (Form1.5.cs trackresistclick): radioButton2 = resist off (set9).
+    // Resist on/off (Form1.PadsTracks.cs trackresistclick): radioButton2 = resist off (set9).
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form11 : Dialog
     {

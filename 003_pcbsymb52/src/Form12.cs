@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Repeat pad with place relative (Form1.5.cs padreprelclick). label4 shows the units;
+    // Repeat pad with place relative (Form1.PadsTracks.cs padreprelclick). label4 shows the units;
     // radioButton2 makes the X shift negative, radioButton3 the Y shift.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form12 : Dialog

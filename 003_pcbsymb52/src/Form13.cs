@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Text attributes (Form1c.cs textattrclick). comboBox1 holds the angles "0", "90", "180", "270".
+    // Text attributes (Form1.TrackMenu.cs textattrclick). comboBox1 holds the angles "0", "90", "180", "270".
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form13 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Pin attributes (Form1.8.cs pinattrclick). comboBox1 holds the angles, comboBox2 the sizes 0..3.
+    // Pin attributes (Form1.References.cs pinattrclick). comboBox1 holds the angles, comboBox2 the sizes 0..3.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form14 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Autopin (Form1.10.cs): how far from its pad each pin goes, and the size of the pins.
+    // Autopin (Form1.AutoPin.cs): how far from its pad each pin goes, and the size of the pins.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form15 : Dialog
     {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // All pin size (Form1.7.cs pinallpinsizeclick): the size given to every pin.
+    // All pin size (Form1.Blockmode.cs pinallpinsizeclick): the size given to every pin.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form16 : Dialog
     {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Clear the work area (Form1.9.cs libnewclick, libscanclick): asked when the definition being edited is not empty.
+    // Clear the work area (Form1.Library.cs libnewclick, libscanclick): asked when the definition being edited is not empty.
     // OK sets dr = 1 (go on and clear it), Cancel leaves dr = 0.
     public class Form18 : Dialog
     {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Delete from library (Form1.9.cs libdelclick): listBox1 holds the definition names; the caller reads SelectedIndex.
+    // Delete from library (Form1.Library.cs libdelclick): listBox1 holds the definition names; the caller reads SelectedIndex.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form19 : Dialog
     {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // New text (Form1.4.cs, F6 new text): the string of the new text item (an empty string cancels).
+    // New text (Form1.MouseDown.cs, F6 new text): the string of the new text item (an empty string cancels).
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form2 : Form
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Add to library (Form1.9.cs libaddtoclick): the name the definition is saved under.
+    // Add to library (Form1.Library.cs libaddtoclick): the name the definition is saved under.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form20 : Dialog
     {

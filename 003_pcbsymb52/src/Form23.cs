@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Print (Form1.7.cs blockprintclick, Form1.quadpkg.cs wizardprint): radioButton1..3 = print zoom 1..3.
+    // Print (Form1.Blockmode.cs blockprintclick, Form1.quadpkg.cs wizardprint): radioButton1..3 = print zoom 1..3.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form23 : Dialog
     {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Scan library (Form1.9.cs libscanclick), shown again for every definition.
+    // Scan library (Form1.Library.cs libscanclick), shown again for every definition.
     // OK sets dr = 1 (go to the next or previous definition, or stop and keep this one); Cancel leaves dr = 0 (stop and clear).
     public class Form24 : Dialog
     {

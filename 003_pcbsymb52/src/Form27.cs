@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // SIL package wizard (Form1.10.cs silpackageclick). label9 shows the units; the combo boxes' SelectedIndex is the size
+    // SIL package wizard (Form1.AutoPin.cs silpackageclick). label9 shows the units; the combo boxes' SelectedIndex is the size
     // in mils; listBox1 holds the 26 reference types; radioButton1 = rectangular pads. OK sets dr = 1, Cancel leaves dr = 0.
     public class Form27 : Dialog
     {

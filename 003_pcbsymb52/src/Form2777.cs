@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Make arc from track (Form1c.cs trackcircleclick): start and end angle of the arc.
+    // Make arc from track (Form1.TrackMenu.cs trackcircleclick): start and end angle of the arc.
     // OK gives DialogResult.OK, Cancel DialogResult.Cancel.
     public class Form2777 : Form
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Reference attributes (Form1c.cs refattrclick): listBox1 = reference type, textBox1 = size, textBox2 = width.
+    // Reference attributes (Form1.TrackMenu.cs refattrclick): listBox1 = reference type, textBox1 = size, textBox2 = width.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form28 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Add pin to this pad (Form1c.cs pinpadclick): the name of the new pin.
+    // Add pin to this pad (Form1.TrackMenu.cs pinpadclick): the name of the new pin.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form321 : Dialog
     {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Library browser (Form1.9.cs editfromlibclick): lists the definitions of the .plb (libraryfname) with their reference
+    // Library browser (Form1.Library.cs editfromlibclick): lists the definitions of the .plb (libraryfname) with their reference
     // type (names from reffname, schem.rf$) and returns the chosen one's index in dialogselection (-1 = none).
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form333 : Form

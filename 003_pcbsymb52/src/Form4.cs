@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Grid (Form1.10.cs gridclick): radioButton1..7 = snapmode 0..6.
+    // Grid (Form1.AutoPin.cs gridclick): radioButton1..7 = snapmode 0..6.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form4 : Dialog
     {

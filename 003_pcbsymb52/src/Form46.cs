@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Print (Form1.7.cs blockprintclick, Form1.quadpkg.cs wizardprint): the printer resolution to print with; the caller
+    // Print (Form1.Blockmode.cs blockprintclick, Form1.quadpkg.cs wizardprint): the printer resolution to print with; the caller
     // reads comboBox1.SelectedIndex. OK gives DialogResult.OK, Cancel DialogResult.Cancel.
     public class Form46 : Form
     {

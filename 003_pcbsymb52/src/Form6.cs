@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Track width (Form1.5.cs trackwidthclick): the width of the whole track.
+    // Track width (Form1.PadsTracks.cs trackwidthclick): the width of the whole track.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form6 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Segment width (Form1.5.cs tracksegwidthclick): the width of the current segment.
+    // Segment width (Form1.PadsTracks.cs tracksegwidthclick): the width of the current segment.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form7 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Pad attributes (Form1.7.cs padattrclick). label1 shows the units; the combo boxes' SelectedIndex is the size in mils.
+    // Pad attributes (Form1.Blockmode.cs padattrclick). label1 shows the units; the combo boxes' SelectedIndex is the size in mils.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form8 : Dialog
     {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace pcbsymb52
 {
-    // Track layer (Form1c.cs trackwholelayerclick): the layer of the whole track.
+    // Track layer (Form1.TrackMenu.cs trackwholelayerclick): the layer of the whole track.
     // OK sets dr = 1, Cancel leaves dr = 0.
     public class Form9 : Dialog
     {
