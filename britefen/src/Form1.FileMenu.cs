@@ -926,7 +926,7 @@ namespace britefen
                     bool isnet = trackdata[edi] == 'N' && trackdata[edi + 1] == 'E' &&
                         trackdata[edi + 2] == 'T';
                     ecx = 1;
-                    while (isnet && ecx <= mode_newpin)
+                    while (isnet && ecx <= 13)
                     {
                         if (c0_9q(trackdata[edi + 3 + ecx - 1]) == 0)
                             isnet = false;
@@ -940,7 +940,7 @@ namespace britefen
                             bool same = trackdata[esi] == 'N' && trackdata[esi + 1] == 'E' &&
                                 trackdata[esi + 2] == 'T';
                             ecx = 1;
-                            while (same && ecx <= mode_newpin)
+                            while (same && ecx <= 13)
                             {
                                 if (c0_9q(trackdata[esi + ecx + 3 - 1]) == 0)
                                     same = false;

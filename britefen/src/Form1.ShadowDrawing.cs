@@ -355,13 +355,13 @@ namespace britefen
 				ax %= divider;
 				if( edx != 0 )leading = false;
 				if( !leading ) {
-                    shadoww1textchar(e, edx + mode_newpcboutline, color, 1);
+                    shadoww1textchar(e, edx + 48, color, 1);
                     textx += divsize( 200 );
 				}
 				if( divider == 10 )break;
 				divider /= 10;
 			}
-            shadoww1textchar(e, ax + mode_newpcboutline, color, 1);
+            shadoww1textchar(e, ax + 48, color, 1);
         }
         private void shadowdrawline( System.Windows.Forms.PaintEventArgs e, int x1, int y1, int x2, int y2, int radius, System.Drawing.Brush color )
 		{
@@ -474,13 +474,13 @@ namespace britefen
 				ax %= divider;
 				if( edx != 0 )leading = false;
 				if( !leading ) {
-                    shadoww1textchar(e, edx + mode_newpcboutline, color, radius);
+                    shadoww1textchar(e, edx + 48, color, radius);
                     textx += divsize( 200 );
 				}
 				if( divider == 10 )break;
 				divider /= 10;
 			}
-            shadoww1textchar(e, ax + mode_newpcboutline, color, radius);
+            shadoww1textchar(e, ax + 48, color, radius);
         }
 
 
@@ -544,13 +544,13 @@ namespace britefen
 					gsize = eax - 10;
 					continue;
 				}
-				if( eax == mode_findsymbol ) {
+				if( eax == 42 ) {
 					getnextgerber( sw );
 					lastgerberx = gerberx;
 					lastgerbery = gerbery;
 					continue;
 				}
-				if( eax == mode_movereference ) {
+				if( eax == 37 ) {
 					getnextgerber( sw );
 					eax = getgerber();
 					if( eax == 65 ) {
@@ -578,7 +578,7 @@ namespace britefen
 							if( eax == 67 )edx = 0; else edx = 1;
 							getnextgerber( sw );
 							eax = getgerber();
-							if( eax != mode_movesymbol ) {
+							if( eax != 44 ) {
 								System.Windows.Forms.MessageBox.Show("Fatal error 5. Circle/Rectangle/Obround comma missing error in gerberfile.", "Gerber Viewer.");
 								return 1;
 							}
@@ -590,7 +590,7 @@ namespace britefen
 						}
 					}
 				} else if( eax != 71 ) {
-					if( eax != mode_newpin && eax != 10 ) {
+					if( eax != 13 && eax != 10 ) {
 						System.Windows.Forms.MessageBox.Show("Fatal error 1. Illegal data in gerberfile.", "Gerber Viewer.");
 						return 1;
 					}
@@ -600,7 +600,7 @@ namespace britefen
 				do {
 					getnextgerber( sw );
 					eax = getgerber();
-				} while( eax != mode_newpin && eax != 255 );
+				} while( eax != 13 && eax != 255 );
 				getnextgerber( sw );
 				
 			} //End loop for() 
@@ -682,7 +682,7 @@ namespace britefen
 						return 1;
 					}
 					eax = getgerber();
-					if( eax != mode_inserthorizontal ) {
+					if( eax != 46 ) {
 						System.Windows.Forms.MessageBox.Show("Fatal error. Expected DP.", "Gerber Viewer.");
 						return 1;
 					}
@@ -697,7 +697,7 @@ namespace britefen
 					esi += edi;
 					drillholesizes[ebx] = esi;
 					eax = getgerber();
-					if( eax != mode_newpin ) {
+					if( eax != 13 ) {
 						System.Windows.Forms.MessageBox.Show("Fatal error. Expected 13.", "Gerber Viewer.");
 						return 1;
 					}
@@ -710,12 +710,12 @@ namespace britefen
 					getnextgerber( sw );
 					continue;
 				}
-				if( eax == mode_movereference ) {
+				if( eax == 37 ) {
 					flag_m30 = 1;
 					getnextgerber( sw );
 					continue;
 				}
-				if( eax == mode_newpin ) {
+				if( eax == 13 ) {
 					getnextgerber( sw );
 					if (drillactionline() != 0) return 1;
 					gerberx = 0;
@@ -799,7 +799,7 @@ namespace britefen
 				return 1;
 			}
 			xx = xx.PadLeft(2, '0');
-            if (So != mode_inserthorizontal) {
+            if (So != 46) {
 				System.Windows.Forms.MessageBox.Show("Decimal point missing");
 				return 1;
 			}
@@ -821,7 +821,7 @@ namespace britefen
 			while(true) {
 				getnextgerber( sw );
 				eax = getgerber();
-				if( eax != mode_newpin && eax != 255 )continue;
+				if( eax != 13 && eax != 255 )continue;
 				getnextgerber( sw );
 				getnextgerber( sw );
 				eax = ecx;
@@ -836,7 +836,7 @@ namespace britefen
 			ecx = 0;
 			for(;;) {
 				eax = getgerber();
-				if( eax == mode_inserthorizontal )break;
+				if( eax == 46 )break;
 				if( c0_9q( eax ) != 1 ) {
 					System.Windows.Forms.MessageBox.Show("Unexpected character in getdpnumber");
 					return 1;
@@ -862,7 +862,7 @@ namespace britefen
 			do {
 				getnextgerber( sw );
 				eax = getgerber();
-			} while( eax != mode_newpin && eax != 255 );
+			} while( eax != 13 && eax != 255 );
 			getnextgerber( sw );
 			getnextgerber( sw );
 			eax = ecx;

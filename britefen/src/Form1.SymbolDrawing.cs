@@ -749,33 +749,33 @@ namespace britefen
                 ax %= 10;
                 if (cx != 0) goto labb3;
                 cx = ax;
-                w1textchar2(cx + mode_newpcboutline, radius, e);
+                w1textchar2(cx + 48, radius, e);
                 return;
             }
 
-            w1textchar2(cx + mode_newpcboutline, radius, e);
+            w1textchar2(cx + 48, radius, e);
             textx += divsize(200);
 
             cx = ax / 1000;
             ax %= 1000;
             labb1:
-            w1textchar2(cx + mode_newpcboutline, radius, e);
+            w1textchar2(cx + 48, radius, e);
             textx += divsize(200);
 
             cx = ax / 100;
             ax %= 100;
             labb2:
-            w1textchar2(cx + mode_newpcboutline, radius, e);
+            w1textchar2(cx + 48, radius, e);
             textx += divsize(200);
 
             cx = ax / 10;
             ax %= 10;
             labb3:
-            w1textchar2(cx + mode_newpcboutline, radius, e);
+            w1textchar2(cx + 48, radius, e);
             textx += divsize(200);
 
             cx = ax;
-            w1textchar2(cx + mode_newpcboutline, radius, e);
+            w1textchar2(cx + 48, radius, e);
             return;
         }
 
