@@ -437,7 +437,7 @@ namespace britefen
                         }
                         di += 9;
                     } while (trackdata[di + 9] != 0xfffe);
-                    fucker(ebx, e);
+                    drawnetnames(ebx, e);
                     di = di + 9 + 1;
                 }
                 drawonetracklayer = (drawonetracklayer + 1) & alllayerkm1;
@@ -475,7 +475,7 @@ namespace britefen
                 drawtrack(drawtrackcolor, radius, e);
                 edi += 9;
             } while (trackdata[edi + 9] != 0xfffe);
-            fucker2(ebx, e);
+            drawnetnames2(ebx, e);
             triangles(e);
             edi = startoftrack(trackmaxadd);
             drawvias(edi, e);

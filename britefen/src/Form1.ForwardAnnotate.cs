@@ -950,7 +950,7 @@ namespace britefen
             }
         }
 
-        int fecker(int startadd)
+        int addschematicsymbol(int startadd)
         {
             ushort word;
             int si, di, xxx, bb, yy, losi;
@@ -1173,7 +1173,7 @@ namespace britefen
             symboldata[di] = 65535;
             return 0;
 
-        }//fecker
+        }//addschematicsymbol
 
         int symboldata65535()
         {

@@ -238,7 +238,7 @@ namespace britefen
             return 0;
         }
 
-        void fucker2(int bx, PaintEventArgs e)
+        void drawnetnames2(int bx, PaintEventArgs e)
         {
             int nameebx = bx;
             bx += 16;
@@ -289,8 +289,8 @@ namespace britefen
                 if (len * 16 + 200 > lenmag) goto L5;
                 double angle;
                 angle = 0;
-                fuckx = tx1;
-                fucky = ty1;
+                rotatecentrex = tx1;
+                rotatecentrey = ty1;
                 ma = tx1 - tx2;
                 mb = ty1 - ty2;
                 double ara, arb;
@@ -326,7 +326,7 @@ namespace britefen
             if (trackdata[bx + 9] != 0xfffe) goto L1;
         }
 
-        void fucker(int bx, PaintEventArgs e)
+        void drawnetnames(int bx, PaintEventArgs e)
         {
             if (zoom > 4) return;
             if (netnamesonq == 0) return;
@@ -380,8 +380,8 @@ namespace britefen
                 if (len * 16 + 200 > lenmag) goto L5;
                 double angle;
                 angle = 0;
-                fuckx = tx1;
-                fucky = ty1;
+                rotatecentrex = tx1;
+                rotatecentrey = ty1;
                 ma = tx1 - tx2;
                 mb = ty1 - ty2;
                 double ara, arb;

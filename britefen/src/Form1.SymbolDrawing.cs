@@ -321,11 +321,11 @@ namespace britefen
         void rotatetx1ty1(double angle)
         {
             double alpha, radius;
-            double offx = tx1 - fuckx;
-            double offy = ty1 - fucky;
+            double offx = tx1 - rotatecentrex;
+            double offy = ty1 - rotatecentrey;
             radius = Math.Sqrt(offx * offx + offy * offy);
-            double elx = abs(tx1 - fuckx);
-            double ely = abs(ty1 - fucky);
+            double elx = abs(tx1 - rotatecentrex);
+            double ely = abs(ty1 - rotatecentrey);
             {
                 if (ely == 0) ely = 0.00000000000000001;
                 alpha = Math.Atan(elx / ely);
@@ -337,20 +337,20 @@ namespace britefen
                 if (offx < 0 && offy >= 0) alpha = 360 - alpha;
                 alpha = alpha + angle + 90;
                 alpha /= radians;
-                tx1 = (int)(fuckx + Math.Sin(alpha) * radius);
-                ty1 = (int)(fucky + Math.Cos(alpha) * radius);
+                tx1 = (int)(rotatecentrex + Math.Sin(alpha) * radius);
+                ty1 = (int)(rotatecentrey + Math.Cos(alpha) * radius);
             }
         }
 
         void rotatetx2ty2(double angle)
         {
             double alpha, radius;
-            double offx = tx2 - fuckx;
-            double offy = ty2 - fucky;
+            double offx = tx2 - rotatecentrex;
+            double offy = ty2 - rotatecentrey;
             radius = Math.Sqrt(offx * offx + offy * offy);
-            double ely = abs(ty2 - fucky);
+            double ely = abs(ty2 - rotatecentrey);
             {
-                double elx = abs(tx2 - fuckx);
+                double elx = abs(tx2 - rotatecentrex);
                 if (ely == 0) ely = 0.00000000000000001;
                 alpha = Math.Atan(elx / ely);
                 if (alpha < 0) alpha = -alpha;
@@ -361,8 +361,8 @@ namespace britefen
                 if (offx < 0 && offy >= 0) alpha = 360 - alpha;
                 alpha = alpha + angle + 90;
                 alpha /= radians;
-                tx2 = (int)(fuckx + Math.Sin(alpha) * radius);
-                ty2 = (int)(fucky + Math.Cos(alpha) * radius);
+                tx2 = (int)(rotatecentrex + Math.Sin(alpha) * radius);
+                ty2 = (int)(rotatecentrey + Math.Cos(alpha) * radius);
             }
         }
 

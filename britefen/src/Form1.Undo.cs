@@ -633,7 +633,7 @@ while(schsymboldata[q1]!=65535)
    {
    if(schinpcb(q1)==0) // found symbol in schematic not in pcb
       {
-      if(fecker(q1)!=0)
+      if(addschematicsymbol(q1)!=0)
          {
          eb=q1+12;
          s="";

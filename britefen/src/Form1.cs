@@ -70,8 +70,8 @@ namespace britefen
         private int tty2;
         private double tangle1;
         private double tangle2;
-        private int fuckx;
-        private int fucky;
+        private int rotatecentrex;
+        private int rotatecentrey;
         private int textdisp;
         private int mousemovex;
         private int mousemovey;
