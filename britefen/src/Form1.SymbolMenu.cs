@@ -581,8 +581,8 @@ if (mmu(k, 7)!=1)
     void autorouteoptionsclick(object sender,System.EventArgs e)
     {//sb1t
     Form24 form24;
-    var savedlayers=NO_AUTOROUTELAYERS; var savedpasses=AUTOROUTEPASSES;
-    var savedwidth=AUTOROUTEWIDTH; var savedplacewidth=placewidth;
+    int savedlayers=NO_AUTOROUTELAYERS, savedpasses=AUTOROUTEPASSES;
+    int savedwidth=AUTOROUTEWIDTH, savedplacewidth=placewidth;
     while(true)
     {
         form24=new Form24();
