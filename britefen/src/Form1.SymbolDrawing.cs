@@ -35,8 +35,8 @@ namespace britefen
             if (displayroutingenabled != 0) a1.checkBox9.Checked = true;
             a1.checkBox18.Checked = false;
             if (netnamesonq != 0) a1.checkBox18.Checked = true;
-            a1.checkBox18.Checked = false;
-            if (gridonq != 0) a1.checkBox18.Checked = true;
+            a1.checkBox22.Checked = false;
+            if (gridonq != 0) a1.checkBox22.Checked = true;
             a1.checkBox19.Checked = false;
             if (symboltextenabled != 0) a1.checkBox19.Checked = true;
             a1.checkBox20.Checked = false;
@@ -101,7 +101,7 @@ namespace britefen
             netnamesonq = 0;
             if (a1.checkBox18.Checked) netnamesonq = 1;
             gridonq = 0;
-            if (a1.checkBox18.Checked) gridonq = 1;
+            if (a1.checkBox22.Checked) gridonq = 1;
             symboltextenabled = 0;
             if (a1.checkBox19.Checked) symboltextenabled = 1;
             symboltracksenabled = 0;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace britefennew
 {
-    // Display / printer switches: what is drawn (checkBox1-9, 18-21) and which of the 128 layers (checkedListBox1).
+    // Display / printer switches: what is drawn (checkBox1-9, 18-22) and which of the 128 layers (checkedListBox1).
     public class Window16 : britefen.Dialog
     {
         public CheckBox checkBox1 = new CheckBox();
@@ -20,6 +20,7 @@ namespace britefennew
         public CheckBox checkBox19 = new CheckBox();
         public CheckBox checkBox20 = new CheckBox();
         public CheckBox checkBox21 = new CheckBox();
+        public CheckBox checkBox22 = new CheckBox();
         public CheckedListBox checkedListBox1 = new CheckedListBox();
 
         public Window16()
@@ -27,13 +28,13 @@ namespace britefennew
             Label label1 = new Label();
             Frame(this, "Display / printer switches", 460, 420);
             CheckBox[] boxes = { checkBox1, checkBox2, checkBox3, checkBox4, checkBox5, checkBox6, checkBox7,
-                checkBox8, checkBox9, checkBox19, checkBox20, checkBox21, checkBox18 };
+                checkBox8, checkBox9, checkBox19, checkBox20, checkBox21, checkBox18, checkBox22 };
             string[] names = { "Tracks", "Text", "Pads", "Symbols", "Pin names", "Pin numbers", "Pins",
-                "Component references", "Routing display", "Symbol text", "Symbol tracks", "Symbol pads", "Net names / grid" };
+                "Component references", "Routing display", "Symbol text", "Symbol tracks", "Symbol pads", "Net names", "Grid" };
             for (int i = 0; i < boxes.Length; i++)
             {
                 boxes[i].Text = names[i];
-                boxes[i].SetBounds(12, 12 + i * 28, 210, 22);
+                boxes[i].SetBounds(12, 12 + i * 26, 210, 22);
                 Controls.Add(boxes[i]);
             }
             label1.Text = "Layers shown:";

@@ -465,13 +465,15 @@ public class BoardJobTests
             Menu(f, "focusclick");
             int[] t = A(f, "trackdata");
             Assert.InRange(get("middlex"), t[17], t[26]);
-            // grid (Form28), display switches (Window16): the track is no longer drawn
+            // grid (Form28), display switches (Window16): the track and the grid are no longer drawn, net names are
             Harness.Answer<britefen.Form28>(d => { d.radioButton1.Checked = true; Harness.Press(d, "OK"); });
             Menu(f, "gridclick"); Assert.Equal(0, get("snapmode"));
             int lit = Lit(f);
-            Harness.Answer<britefennew.Window16>(d => { d.checkBox1.Checked = false; Harness.Press(d, "OK"); });
+            Harness.Answer<britefennew.Window16>(d => { d.checkBox1.Checked = false; d.checkBox18.Checked = true; d.checkBox22.Checked = false; Harness.Press(d, "OK"); });
             Menu(f, "printerswitchesclick");
             Assert.Equal(0, get("tracksenabled"));
+            Assert.Equal(0, get("gridonq"));
+            Assert.Equal(1, Harness.Get<short>(f, "netnamesonq"));
             Assert.True(Lit(f) < lit);
             // relative origin, relative/absolute coordinates, imperial/metric
             Menu(f, "relorgclick"); Click(f, 20, 20);
